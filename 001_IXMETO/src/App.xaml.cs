@@ -8,7 +8,7 @@ using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 namespace IXMETO {
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class App : Application {
+    public partial class App : Xamarin.Forms.Application {
         public const string Title = "IXMETO";
 
         Dictionary<string, List<Sport>> fantasyOperators = new Dictionary<string, List<Sport>> ();

@@ -324,7 +324,7 @@ namespace IXMETO
             // stays right even when updates are skipped.
             checkedLineupCount = numLineupsFound;
 
-            if (analyzeLineupResult.lineupStatus == Settings.GENERATE_KEY_VALID)
+            if (analyzeLineupResult.lineupStatus == AnalyzeLineupCode.Valid)
             {
                 analyzeLineupResult.lineup.isChecked = true;
                 if (checkedLineupCount > 1)

@@ -1,10 +1,8 @@
-using IXMETO.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static IXMETO.Settings;
 using System;
 using System.Collections.Generic;
-using IXMETO.Archives;
 using Xamarin.Forms.Internals;
 
 namespace IXMETO

@@ -155,7 +155,7 @@ namespace IXMETO
             {
                 if (playerPriorityViewModel.HasActiveSubscription)
                 {
-                    DependencyService.Get<INativeEnv>().ShowMessage("BREAKING PLAYER NEWS", Utils.GetPlayerNews(player, this.league));
+                    DependencyService.Get<INativeEnv>().ShowMessage("BREAKING PLAYER NEWS", Utils.GetPlayerNews(player, this.league), null, null);
                 }
                 else if (playerPriorityViewModel.IsFeedAvailable)
                 {

@@ -329,7 +329,7 @@ namespace IXMETO
 					position =>
 					{
 						string simplePosition = StripPosition(position);
-						List<Player> allPlayerList = GetApp().getSport(fantasyOperator, sport).getPlayerList(simplePosition);
+						List<Player> allPlayerList = GetApp().getSport(fantasyOperator, sport).getAllPlayerList(simplePosition);
 						List<Player> selPlayerList = GetApp().getSport(fantasyOperator, sport).getSelectedPlayerList(simplePosition);
 						List<Player> newSelectedPlayerList = new List<Player>();
 
