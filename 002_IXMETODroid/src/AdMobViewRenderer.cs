@@ -4,6 +4,8 @@ using IXMETO.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(IXMETO.AdMobView), typeof(IXMETO.Droid.AdMobViewRenderer))]
+
 namespace IXMETO.Droid
 {
     /// <summary>

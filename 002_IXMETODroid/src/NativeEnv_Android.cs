@@ -6,6 +6,8 @@ using Android.Widget;
 using System.Collections.Generic;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(IXMETO.Droid.NativeEnv_Android))]
+
 namespace IXMETO.Droid
 {
     /// <summary>

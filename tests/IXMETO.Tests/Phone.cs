@@ -1,0 +1,145 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Reflection;
+using Android.App;
+using Android.OS;
+using Xamarin.Forms;
+
+namespace IXMETO.Tests
+{
+    /// <summary>
+    /// Starts the app as the phone does: a fresh storage root, the data site served, the launcher
+    /// activity on this thread; then taps and reads the screens through the Forms views.
+    /// </summary>
+    public abstract class PhoneTest : IDisposable
+    {
+        static Process site;
+        static bool started;
+
+        protected readonly string Storage = Path.Combine(Path.GetTempPath(), "ixmeto-" + Guid.NewGuid().ToString("N"));
+
+        protected PhoneTest()
+        {
+            System.Environment.SetEnvironmentVariable("ANDROID_STORAGE", Storage);
+            ServeSite();
+        }
+
+        public void Dispose()
+        {
+            Android.BillingClient.Api.BillingClient.RevokeAll();
+            if (Directory.Exists(Storage))
+            {
+                Directory.Delete(Storage, true);
+            }
+        }
+
+        /// <summary>The site's own command, when nothing listens on its port yet.</summary>
+        static void ServeSite()
+        {
+            if (site != null || Listening())
+            {
+                return;
+            }
+            string root = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "IXMETO.sln")))
+            {
+                root = Path.GetDirectoryName(root);
+            }
+            site = Process.Start(new ProcessStartInfo("python3", "-m http.server 8765 --bind 127.0.0.1 --directory stubs/site")
+            {
+                WorkingDirectory = root,
+                RedirectStandardError = true,
+                RedirectStandardOutput = true
+            });
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => site.Kill();
+            for (int i = 0; i < 100 && !Listening(); i++)
+            {
+                System.Threading.Thread.Sleep(50);
+            }
+        }
+
+        static bool Listening()
+        {
+            try
+            {
+                using (new TcpClient("127.0.0.1", 8765))
+                {
+                    return true;
+                }
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>A new start of the app's process: its settings are read again.</summary>
+        protected void Start()
+        {
+            if (started)
+            {
+                typeof(AppSettings).GetMethod("LoadSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            }
+            started = true;
+            Android.App.Activity.Launch(typeof(IXMETO.Droid.MainActivity).Assembly);
+            Settle();
+        }
+
+        protected static void Settle()
+        {
+            Looper.MainLooper.RunUntilIdle();
+        }
+
+        protected static Page Current
+        {
+            get { return ((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage; }
+        }
+
+        protected static AlertDialog Dialog
+        {
+            get { return AlertDialog.Open; }
+        }
+
+        /// <summary>Taps the label with this text on the current page.</summary>
+        protected static void Tap(string text)
+        {
+            Label label = Find<Label>(Current).First(l => l.Text == text && l.IsVisible);
+            foreach (TapGestureRecognizer tap in label.GestureRecognizers.OfType<TapGestureRecognizer>())
+            {
+                tap.SendTapped(label);
+            }
+            Settle();
+        }
+
+        protected static void Menu(string text)
+        {
+            ((IMenuItemController)Current.ToolbarItems.First(item => item.Text == text)).Activate();
+            Settle();
+        }
+
+        protected static void Click(string button)
+        {
+            Dialog.Click(button);
+            Settle();
+        }
+
+        /// <summary>The views of this type below the element, in tree order.</summary>
+        protected static System.Collections.Generic.IEnumerable<T> Find<T>(Element element) where T : Element
+        {
+            if (element is T found)
+            {
+                yield return found;
+            }
+            foreach (Element child in ((IElementController)element).LogicalChildren)
+            {
+                foreach (T t in Find<T>(child))
+                {
+                    yield return t;
+                }
+            }
+        }
+    }
+}
