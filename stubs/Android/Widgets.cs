@@ -66,9 +66,11 @@ namespace Android.Support.V4.Text
         /// <summary>Text with its HTML tags removed: line breaks and list items become new lines.</summary>
         public static ISpanned FromHtml(string source, int flags)
         {
-            string text = Regex.Replace(source ?? "", @"<br\s*/?>|</li>|</p>", "\n", RegexOptions.IgnoreCase);
-            text = Regex.Replace(text, "<[^>]*>", "");
-            return new Spanned(WebUtility.HtmlDecode(text).Replace('\u00a0', ' ').Trim());
+            string text = Regex.Replace(source ?? "", @"<br\s*/?>|</p>", "\n", RegexOptions.IgnoreCase);
+            text = Regex.Replace(text, "<li>", "\n- ", RegexOptions.IgnoreCase);
+            text = WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", "")).Replace('\u00a0', ' ');
+            text = Regex.Replace(Regex.Replace(text, @"[ \t]*\n[ \t]*", "\n"), @"\n{3,}", "\n\n");
+            return new Spanned(text.Trim());
         }
 
         class Spanned : ISpanned
