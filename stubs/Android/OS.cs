@@ -31,12 +31,13 @@ namespace Android.OS
 
         readonly Queue<Action> queue = new Queue<Action>();
         Thread thread;
+        int hostThreads;
         DateTime lastPost = DateTime.Now;
 
         /// <summary>Makes the calling thread the main thread, with an empty queue.</summary>
         public static void Prepare()
         {
-            MainLooper = new Looper { thread = Thread.CurrentThread };
+            MainLooper = new Looper { thread = Thread.CurrentThread, hostThreads = PoolThreadsRunning() };
             SynchronizationContext.SetSynchronizationContext(new LooperContext());
         }
 
@@ -56,8 +57,9 @@ namespace Android.OS
         }
 
         /// <summary>
-        /// Runs posted work until the app is idle: nothing is queued and nothing has been posted for
-        /// settleMs (work on other threads, such as downloads, posts back when done).
+        /// Runs posted work until the app is idle: nothing is queued, no work runs on the thread
+        /// pool (downloads, the optimizer; they post back when done), and nothing has been posted for
+        /// settleMs.
         /// </summary>
         public void RunUntilIdle(int settleMs = 300, int timeoutMs = 60000)
         {
@@ -78,7 +80,7 @@ namespace Android.OS
                         next = queue.Dequeue();
                     }
                     else if (condition() || DateTime.Now > end
-                             || (settleMs >= 0 && (DateTime.Now - lastPost).TotalMilliseconds >= settleMs))
+                             || (settleMs >= 0 && (DateTime.Now - lastPost).TotalMilliseconds >= settleMs && !PoolBusy()))
                     {
                         return condition();
                     }
@@ -89,6 +91,23 @@ namespace Android.OS
                 }
                 next?.Invoke();
             }
+        }
+
+        /// <summary>
+        /// Whether the thread pool has work queued, or more running than the host program (a test
+        /// runner, say) had when the app started.
+        /// </summary>
+        bool PoolBusy()
+        {
+            return ThreadPool.PendingWorkItemCount > 0 || PoolThreadsRunning() > hostThreads;
+        }
+
+        /// <summary>The pool threads running work, the caller's own left out.</summary>
+        static int PoolThreadsRunning()
+        {
+            ThreadPool.GetMaxThreads(out int max, out _);
+            ThreadPool.GetAvailableThreads(out int available, out _);
+            return max - available - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
         }
 
         class LooperContext : SynchronizationContext

@@ -44,7 +44,7 @@ namespace Android.Widget
 {
     public class LinearLayout
     {
-        public new class LayoutParams : Android.Views.ViewGroup.LayoutParams
+        public class LayoutParams : Android.Views.ViewGroup.LayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height)
             {

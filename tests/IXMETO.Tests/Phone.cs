@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using System.Reflection;
 using Android.App;
 using Android.OS;
-using Xamarin.Forms;
 
 namespace IXMETO.Tests
 {
@@ -93,9 +92,9 @@ namespace IXMETO.Tests
             Looper.MainLooper.RunUntilIdle();
         }
 
-        protected static Page Current
+        protected static Xamarin.Forms.Page Current
         {
-            get { return ((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage; }
+            get { return Device.Screen.CurrentPage; }
         }
 
         protected static AlertDialog Dialog
@@ -103,43 +102,38 @@ namespace IXMETO.Tests
             get { return AlertDialog.Open; }
         }
 
-        /// <summary>Taps the label with this text on the current page.</summary>
-        protected static void Tap(string text)
+        /// <summary>What the phone shows now, as the Device prints it.</summary>
+        protected static Device.Screen Screen
         {
-            Label label = Find<Label>(Current).First(l => l.Text == text && l.IsVisible);
-            foreach (TapGestureRecognizer tap in label.GestureRecognizers.OfType<TapGestureRecognizer>())
-            {
-                tap.SendTapped(label);
-            }
+            get { return Device.Screen.Read(); }
+        }
+
+        /// <summary>Taps (toggles, types into) the first item with this text, then lets the app settle.</summary>
+        protected static void Tap(string text, string typed = null)
+        {
+            Screen.Act(text, typed);
             Settle();
         }
 
-        protected static void Menu(string text)
-        {
-            ((IMenuItemController)Current.ToolbarItems.First(item => item.Text == text)).Activate();
-            Settle();
-        }
-
+        /// <summary>Clicks a button of the open dialog.</summary>
         protected static void Click(string button)
         {
             Dialog.Click(button);
             Settle();
         }
 
-        /// <summary>The views of this type below the element, in tree order.</summary>
-        protected static System.Collections.Generic.IEnumerable<T> Find<T>(Element element) where T : Element
+        /// <summary>The texts of the screen's items, in order.</summary>
+        protected static string[] Items
         {
-            if (element is T found)
-            {
-                yield return found;
-            }
-            foreach (Element child in ((IElementController)element).LogicalChildren)
-            {
-                foreach (T t in Find<T>(child))
-                {
-                    yield return t;
-                }
-            }
+            get { return Screen.Items.Select(item => item.Text).ToArray(); }
+        }
+
+        /// <summary>Starts the app, closes the release notice and opens the site's league list.</summary>
+        protected void OpenSite(string site)
+        {
+            Start();
+            Click("OK");
+            Tap(site);
         }
     }
 }

@@ -16,7 +16,7 @@ namespace IXMETO.Tests
 
             Assert.Equal(AccountType.Basic, Utils.GetApp().getAccountType());
             Assert.Equal("Select Fantasy Site", Current.Title);
-            Assert.Equal(new[] { "DraftKings", "FanDuel" }, Find<Label>(Current).Select(l => l.Text).Where(t => t == "DraftKings" || t == "FanDuel"));
+            Assert.Equal(new[] { "DraftKings", "FanDuel", "Account", "Settings", "Help", "OK" }, Items);
             Assert.Equal("IXMETO", Dialog.Title);
             Assert.StartsWith("Updates in this release", Dialog.Message);
             Assert.Equal(new[] { "OK" }, Dialog.Buttons.Select(b => b.Text));
@@ -37,7 +37,7 @@ namespace IXMETO.Tests
             Assert.Equal(Settings.SelectOperatorAd, AdView.Requests.Last());
             int asked = AdView.Requests.Count;
             Click("OK");
-            Menu("Settings");
+            Tap("Settings");
             Assert.Equal("Settings", Current.Title);
             Assert.Equal(asked + 1, AdView.Requests.Count);
             Assert.Equal(Settings.SettingsAd, AdView.Requests.Last());
