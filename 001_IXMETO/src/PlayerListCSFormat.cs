@@ -207,6 +207,7 @@ namespace IXMETO
                 player.RequiredMode = 1;
             });
             playerListViewModel.SelectedPlayerList.Clear();
+            setPlayerSelectionText();
             playerListViewModel.FireLineupListUpdatedEvent();
         }
 

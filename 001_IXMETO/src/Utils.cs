@@ -745,8 +745,8 @@ namespace IXMETO
 				{
 					if (string.IsNullOrEmpty(line))
 					{
-						// Blank lines are skipped without moving listIndex, so a blank line in the
-						// file shifts every later line onto the previous slot.
+						// A slot with no selections still moves on to the next slot.
+						listIndex++;
 						continue;
 					}
 

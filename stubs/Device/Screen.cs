@@ -216,7 +216,7 @@ namespace Device
             switch (element)
             {
                 case Label label:
-                    string text = HtmlCompat.FromHtml(label.FormattedText?.ToString() ?? label.Text ?? "", HtmlCompat.FromHtmlModeCompact).ToString().Replace("\n", " ");
+                    string text = HtmlCompat.FromHtml(label.FormattedText?.ToString() ?? label.Text ?? "", HtmlCompat.FromHtmlModeCompact).ToString().Replace("\n", " | ");
                     segments.Add(tapped == null || text.Length == 0 ? text : Number(text, tapped));
                     break;
                 case Image image when tapped != null:

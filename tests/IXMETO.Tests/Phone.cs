@@ -128,6 +128,25 @@ namespace IXMETO.Tests
             get { return Screen.Items.Select(item => item.Text).ToArray(); }
         }
 
+        /// <summary>On Select Players: ADD in the group'th position group, check the first count players, SAVE.</summary>
+        protected static void Choose(int group, int count)
+        {
+            Screen.Items.Where(item => item.Text == "ADD").ElementAt(group).Act(null);
+            Settle();
+            for (int i = 0; i < count; i++)
+            {
+                Tap("[ ]");
+            }
+            Tap("SAVE");
+        }
+
+        /// <summary>Acts on the first item whose text starts so, e.g. a picker "{0} of ...".</summary>
+        protected static void Pick(string start, string choice)
+        {
+            Screen.Items.First(item => item.Text.StartsWith(start)).Act(choice);
+            Settle();
+        }
+
         /// <summary>Starts the app, closes the release notice and opens the site's league list.</summary>
         protected void OpenSite(string site)
         {
