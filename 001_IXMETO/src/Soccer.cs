@@ -127,7 +127,7 @@ namespace IXMETO
                         }
                     }
                 }
-                else if (leagueName.Equals("SOC"))
+                else if (leagueName.Equals("SOC") || leagueName.Equals("EPL") || leagueName.Equals("UCL") || leagueName.Equals("BUN"))
                 {
                     // This is an eight-player shape: 2 P1, 2 P2, 2 P3, 1 P4 and 1 FLEX. The FLEX
                     // pick is independent of the others, so a player who appears in two lists can

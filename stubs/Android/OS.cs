@@ -89,7 +89,14 @@ namespace Android.OS
                         Monitor.Wait(queue, 20);
                     }
                 }
-                next?.Invoke();
+                if (next != null)
+                {
+                    next();
+                    if (condition())
+                    {
+                        return true;
+                    }
+                }
             }
         }
 

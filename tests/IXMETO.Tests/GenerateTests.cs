@@ -1,0 +1,132 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Android.BillingClient.Api;
+using Android.OS;
+using Xunit;
+
+namespace IXMETO.Tests
+{
+    /// <summary>GENERATE: the optimizer run, its list, and the rules each sport family's lineups keep.</summary>
+    public class GenerateTests : PhoneTest
+    {
+        void OpenSlate(string site, string league, string slate)
+        {
+            OpenSite(site);
+            Tap(league);
+            Tap(site == "DraftKings" ? Utils.ConvertDKGameEstToLocalTime(slate) : slate);
+        }
+
+        /// <summary>Settings: slider k (uniqueness, minimum salary, pool size) set to value, SAVE.</summary>
+        static void SetSlider(int k, int value)
+        {
+            Tap("Settings");
+            Screen.Items.Where(i => Regex.IsMatch(i.Text, @"^<\d+>$")).ElementAt(k).Act(value.ToString());
+            Tap("SAVE");
+        }
+
+        static string Status
+        {
+            get { return Screen.Lines.First(l => l.Contains(" lineups found") || l.Contains(" found...")); }
+        }
+
+        static int[] Salaries
+        {
+            get { return Screen.Lines.Where(l => l.EndsWith("[x]") || l.EndsWith("[ ]")).Select(l => int.Parse(Regex.Match(l, @"\$(\d+)").Groups[1].Value)).ToArray(); }
+        }
+
+        /// <summary>Every player of the DraftKings NFL main slate, chosen on a Basic account.</summary>
+        void ChooseAll()
+        {
+            OpenSlate("DraftKings", "NFL", "02/05 1:00pm NFL Main");
+            int[] counts = { 3, 4, 5, 3, 12, 3 };
+            for (int group = 0; group < counts.Length; group++)
+            {
+                Choose(group, counts[group]);
+            }
+        }
+
+        [Fact]
+        public void GenerateListsTheKeptLineupsBySalaryAndTheListSelectsAllTopRandomAndExposure()
+        {
+            ChooseAll();
+            Tap("GENERATE");
+
+            Assert.Equal("Generate Lineups", Current.Title);
+            int found = Salaries.Length;
+            Assert.True(found > 5);
+            Assert.Equal($"{found} lineups found, {found} checked", Status);
+            Assert.Equal(Salaries.OrderByDescending(s => s), Salaries);
+            Assert.All(Salaries, s => Assert.InRange(s, 40000, 50000));
+
+            Tap("[ ]", null);       // Top
+            Pick("_" + found + "_", "200");
+            Assert.Contains("_" + found + "_", Items);
+            Assert.Equal($"{found} lineups found, {found} checked", Status);
+            Pick("_" + found + "_", "2");
+            Assert.Equal($"{found} lineups found, 2 checked", Status);
+            Assert.Equal(2, Screen.Lines.Count(l => l.EndsWith("[x]")));
+
+            Screen.Items.Where(i => i.Text == "[ ]").ElementAt(1).Act(null);     // Random
+            Settle();
+            Pick("_10_", "3");
+            Assert.Equal($"{found} lineups found, 3 checked", Status);
+            Assert.Equal(3, Screen.Lines.Count(l => l.EndsWith("[x]")));
+
+            Tap("EXPOSURE");
+            Assert.Equal("Exposure", Current.Title);
+            Assert.Contains("3 out of 3 lineups selected", Screen.Lines);
+            // Unchecking a player in one lineup only unchecks that lineup.
+            Device.Screen exposure = Screen;
+            string row = exposure.Lines.First(l => l.Contains("(1/1 lineups)"));
+            exposure.Items[int.Parse(Regex.Match(row, @"\[(\d+)\] \[x\]$").Groups[1].Value) - 1].Act(null);
+            Settle();
+            Assert.Contains("2 out of 3 lineups selected", Screen.Lines);
+            Tap("SAVE");
+            Assert.Equal("Generate Lineups", Current.Title);
+            Assert.Equal($"{found} lineups found, 2 checked", Status);
+        }
+
+        [Fact]
+        public void StageOnABasicAccountCutsTheChoiceToTheTopFive()
+        {
+            ChooseAll();
+            Tap("GENERATE");
+            int[] top = Salaries.Take(5).ToArray();
+
+            Tap("STAGE");
+            Assert.StartsWith("You are allowed to stage only the first 5 lineups", Dialog.Message);
+            Click("OK");
+            Assert.Equal(5, Screen.Lines.Count(l => l.EndsWith("[x]")));
+            Tap("STAGE");
+            Assert.Equal("Staged Lineups", Current.Title);
+            Assert.Equal(top, Salaries);
+        }
+
+        [Fact]
+        public void AFullRunThatKeepsNoneSaysSo()
+        {
+            ChooseAll();
+            SetSlider(1, 100);
+            Tap("GENERATE");
+
+            Assert.Equal("0 lineups found, 0 checked", Status);
+            Assert.StartsWith("0 lineups found.", Dialog.Message);
+        }
+
+        [Fact]
+        public void StopEndsTheRunWithTheLineupsFoundSoFar()
+        {
+            BillingClient.Grant("premium_upgrade");
+            OpenSlate("DraftKings", "NFL", "02/05 1:00pm NFL Main");
+            SetSlider(0, 0);
+            Screen.Act("GENERATE");
+            Assert.True(Looper.MainLooper.RunUntil(() => Screen.Lines.Any(l => Regex.IsMatch(l, @"[1-9]\d* found\.\.\.")), 30000));
+            Tap("STOP");
+
+            Assert.Null(Dialog);
+            Assert.DoesNotContain("STOP", Items);
+            Assert.InRange(Salaries.Length, 1, 499);
+        }
+    }
+}
