@@ -285,7 +285,7 @@ namespace IXMETO
                 }
                 else
                 {
-                    Utils.SaveGeneratedLineups(iSport, positions, lineupPositions, lineupList, lineupFile.Replace("IXMETO", "GENERATED"), true);
+                    Utils.SaveGeneratedLineups(iSport, positions, lineupPositions, lineupList, lineupFile.Replace("IXMETO", "GENERATED"), false);
 
                     stagedLineupsModel.LineupList = new List<Lineup>(lineupList);
 

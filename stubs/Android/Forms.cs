@@ -220,6 +220,8 @@ namespace Xamarin.Forms.Platform.Android
     {
         static readonly ConditionalWeakTable<Element, IVisualElementRenderer> renderers = new ConditionalWeakTable<Element, IVisualElementRenderer>();
 
+        static FormsAppCompatActivity current;
+
         public Application Application { get; private set; }
 
         Page shown;
@@ -228,7 +230,12 @@ namespace Xamarin.Forms.Platform.Android
         {
             Application = application;
             Application.Current = application;
-            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) => ShowAlert(alert));
+            // One subscription for the process: alerts go to the activity started last.
+            if (current == null)
+            {
+                MessagingCenter.Subscribe<Page, AlertArguments>(typeof(FormsAppCompatActivity), Page.AlertSignalName, (page, alert) => current.ShowAlert(alert));
+            }
+            current = this;
             application.SendStart();
             ShowMainPage();
             application.PropertyChanged += (s, e) =>

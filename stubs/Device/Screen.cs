@@ -108,9 +108,10 @@ namespace Device
             return null;
         }
 
+        /// <summary>The tap of an enabled view; a disabled one takes no taps.</summary>
         static TapGestureRecognizer Tap(Element element)
         {
-            return (element as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+            return element is View view && view.IsEnabled ? view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() : null;
         }
 
         void Block(Element element)

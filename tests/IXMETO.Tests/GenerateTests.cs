@@ -10,42 +10,6 @@ namespace IXMETO.Tests
     /// <summary>GENERATE: the optimizer run, its list, and the rules each sport family's lineups keep.</summary>
     public class GenerateTests : PhoneTest
     {
-        void OpenSlate(string site, string league, string slate)
-        {
-            OpenSite(site);
-            Tap(league);
-            Tap(site == "DraftKings" ? Utils.ConvertDKGameEstToLocalTime(slate) : slate);
-        }
-
-        /// <summary>Settings: slider k (uniqueness, minimum salary, pool size) set to value, SAVE.</summary>
-        static void SetSlider(int k, int value)
-        {
-            Tap("Settings");
-            Screen.Items.Where(i => Regex.IsMatch(i.Text, @"^<\d+>$")).ElementAt(k).Act(value.ToString());
-            Tap("SAVE");
-        }
-
-        static string Status
-        {
-            get { return Screen.Lines.First(l => l.Contains(" lineups found") || l.Contains(" found...")); }
-        }
-
-        static int[] Salaries
-        {
-            get { return Screen.Lines.Where(l => l.EndsWith("[x]") || l.EndsWith("[ ]")).Select(l => int.Parse(Regex.Match(l, @"\$(\d+)").Groups[1].Value)).ToArray(); }
-        }
-
-        /// <summary>Every player of the DraftKings NFL main slate, chosen on a Basic account.</summary>
-        void ChooseAll()
-        {
-            OpenSlate("DraftKings", "NFL", "02/05 1:00pm NFL Main");
-            int[] counts = { 3, 4, 5, 3, 12, 3 };
-            for (int group = 0; group < counts.Length; group++)
-            {
-                Choose(group, counts[group]);
-            }
-        }
-
         [Fact]
         public void GenerateListsTheKeptLineupsBySalaryAndTheListSelectsAllTopRandomAndExposure()
         {

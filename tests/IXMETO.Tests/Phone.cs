@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Android.App;
 using Android.OS;
 
@@ -115,6 +116,13 @@ namespace IXMETO.Tests
             Settle();
         }
 
+        /// <summary>The phone's back button.</summary>
+        protected static void Back()
+        {
+            Xamarin.Forms.Application.Current.MainPage.SendBackButtonPressed();
+            Settle();
+        }
+
         /// <summary>Clicks a button of the open dialog.</summary>
         protected static void Click(string button)
         {
@@ -145,6 +153,42 @@ namespace IXMETO.Tests
         {
             Screen.Items.First(item => item.Text.StartsWith(start)).Act(choice);
             Settle();
+        }
+
+        protected void OpenSlate(string site, string league, string slate)
+        {
+            OpenSite(site);
+            Tap(league);
+            Tap(site == "DraftKings" ? Utils.ConvertDKGameEstToLocalTime(slate) : slate);
+        }
+
+        /// <summary>Settings: slider k (uniqueness, minimum salary, pool size) set to value, SAVE.</summary>
+        protected static void SetSlider(int k, int value)
+        {
+            Tap("Settings");
+            Screen.Items.Where(i => Regex.IsMatch(i.Text, @"^<\d+>$")).ElementAt(k).Act(value.ToString());
+            Tap("SAVE");
+        }
+
+        protected static string Status
+        {
+            get { return Screen.Lines.First(l => l.Contains(" lineups found") || l.Contains(" found...") || l.Contains(" staged lineups")); }
+        }
+
+        protected static int[] Salaries
+        {
+            get { return Screen.Lines.Where(l => l.EndsWith("[x]") || l.EndsWith("[ ]")).Select(l => int.Parse(Regex.Match(l, @"\$(\d+)").Groups[1].Value)).ToArray(); }
+        }
+
+        /// <summary>Every player of the DraftKings NFL main slate, chosen on a Basic account.</summary>
+        protected void ChooseAll()
+        {
+            OpenSlate("DraftKings", "NFL", "02/05 1:00pm NFL Main");
+            int[] counts = { 3, 4, 5, 3, 12, 3 };
+            for (int group = 0; group < counts.Length; group++)
+            {
+                Choose(group, counts[group]);
+            }
         }
 
         /// <summary>Starts the app, closes the release notice and opens the site's league list.</summary>
