@@ -35,6 +35,8 @@ namespace Android.App
             Type type = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             Looper.Prepare();
             AlertDialog.Shown.Clear();
+            StartedUris.Clear();
+            Android.Gms.Ads.AdView.Requests.Clear();
             var activity = (Activity)Activator.CreateInstance(type);
             Application.Context = activity;
             activity.OnCreate(null);
