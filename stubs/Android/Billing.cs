@@ -80,6 +80,17 @@ namespace Android.BillingClient.Api
         void OnAcknowledgePurchaseResponse(BillingResult billingResult);
     }
 
+    /// <summary>What the billing library's builders share: the object built, handed out by Build.</summary>
+    public class BuilderOf<T> where T : new()
+    {
+        protected readonly T built = new T();
+
+        public T Build()
+        {
+            return built;
+        }
+    }
+
     public class SkuDetailsParams
     {
         internal List<string> Skus;
@@ -90,10 +101,8 @@ namespace Android.BillingClient.Api
             return new Builder();
         }
 
-        public class Builder
+        public class Builder : BuilderOf<SkuDetailsParams>
         {
-            readonly SkuDetailsParams built = new SkuDetailsParams();
-
             public Builder SetSkusList(IList<string> skus)
             {
                 built.Skus = skus.ToList();
@@ -104,11 +113,6 @@ namespace Android.BillingClient.Api
             {
                 built.Type = type;
                 return this;
-            }
-
-            public SkuDetailsParams Build()
-            {
-                return built;
             }
         }
     }
@@ -122,19 +126,12 @@ namespace Android.BillingClient.Api
             return new Builder();
         }
 
-        public class Builder
+        public class Builder : BuilderOf<BillingFlowParams>
         {
-            readonly BillingFlowParams built = new BillingFlowParams();
-
             public Builder SetSkuDetails(SkuDetails skuDetails)
             {
                 built.SkuDetails = skuDetails;
                 return this;
-            }
-
-            public BillingFlowParams Build()
-            {
-                return built;
             }
         }
     }
@@ -148,19 +145,12 @@ namespace Android.BillingClient.Api
             return new Builder();
         }
 
-        public class Builder
+        public class Builder : BuilderOf<AcknowledgePurchaseParams>
         {
-            readonly AcknowledgePurchaseParams built = new AcknowledgePurchaseParams();
-
             public Builder SetPurchaseToken(string purchaseToken)
             {
                 built.PurchaseToken = purchaseToken;
                 return this;
-            }
-
-            public AcknowledgePurchaseParams Build()
-            {
-                return built;
             }
         }
     }
