@@ -168,7 +168,6 @@ namespace Xamarin.Forms.Platform.Android
     /// <summary>What the platform knows of a renderer: the element it is given.</summary>
     public interface IVisualElementRenderer : IRegisterable
     {
-        VisualElement Element { get; }
         void SetElement(VisualElement element);
     }
 
@@ -182,8 +181,6 @@ namespace Xamarin.Forms.Platform.Android
         public TView Element { get; private set; }
 
         public TNativeView Control { get; private set; }
-
-        VisualElement IVisualElementRenderer.Element => Element;
 
         public void SetElement(VisualElement element)
         {

@@ -37,7 +37,14 @@ namespace Android.OS
         /// <summary>Makes the calling thread the main thread, with an empty queue.</summary>
         public static void Prepare()
         {
-            MainLooper = new Looper { thread = Thread.CurrentThread, hostThreads = PoolThreadsRunning() };
+            // The host's own pool threads: the fewest seen running over a short while.
+            int host = PoolThreadsRunning();
+            for (int i = 0; i < 10 && host > 0; i++)
+            {
+                Thread.Sleep(10);
+                host = Math.Min(host, PoolThreadsRunning());
+            }
+            MainLooper = new Looper { thread = Thread.CurrentThread, hostThreads = host };
             SynchronizationContext.SetSynchronizationContext(new LooperContext());
         }
 

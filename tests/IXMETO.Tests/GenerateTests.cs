@@ -10,6 +10,15 @@ namespace IXMETO.Tests
     /// <summary>GENERATE: the optimizer run, its list, and the rules each sport family's lineups keep.</summary>
     public class GenerateTests : PhoneTest
     {
+        /// <summary>Checks box k of the Select row: 0 All, 1 Top, 2 Random.</summary>
+        static void Select(int k)
+        {
+            Device.Screen screen = Screen;
+            string row = screen.Lines.First(l => l.StartsWith("Select:"));
+            screen.Items[int.Parse(Regex.Matches(row, @"\[(\d+)\] \[.\]")[k].Groups[1].Value) - 1].Act(null);
+            Settle();
+        }
+
         [Fact]
         public void GenerateListsTheKeptLineupsBySalaryAndTheListSelectsAllTopRandomAndExposure()
         {
@@ -23,7 +32,12 @@ namespace IXMETO.Tests
             Assert.Equal(Salaries.OrderByDescending(s => s), Salaries);
             Assert.All(Salaries, s => Assert.InRange(s, 40000, 50000));
 
-            Tap("[ ]", null);       // Top
+            Select(2);      // Random
+            Pick("_10_", "3");
+            Assert.Equal($"{found} lineups found, 3 checked", Status);
+            Assert.Equal(3, Screen.Lines.Count(l => l.EndsWith("[x]")));
+
+            Select(1);      // Top
             Pick("_" + found + "_", "200");
             Assert.Contains("_" + found + "_", Items);
             Assert.Equal($"{found} lineups found, {found} checked", Status);
@@ -31,24 +45,18 @@ namespace IXMETO.Tests
             Assert.Equal($"{found} lineups found, 2 checked", Status);
             Assert.Equal(2, Screen.Lines.Count(l => l.EndsWith("[x]")));
 
-            Screen.Items.Where(i => i.Text == "[ ]").ElementAt(1).Act(null);     // Random
-            Settle();
-            Pick("_10_", "3");
-            Assert.Equal($"{found} lineups found, 3 checked", Status);
-            Assert.Equal(3, Screen.Lines.Count(l => l.EndsWith("[x]")));
-
             Tap("EXPOSURE");
             Assert.Equal("Exposure", Current.Title);
-            Assert.Contains("3 out of 3 lineups selected", Screen.Lines);
-            // Unchecking a player in one lineup only unchecks that lineup.
+            Assert.Contains("2 out of 2 lineups selected", Screen.Lines);
+            // Unchecking a player of one lineup only (lineups differ in 40% of players) unchecks that lineup.
             Device.Screen exposure = Screen;
             string row = exposure.Lines.First(l => l.Contains("(1/1 lineups)"));
             exposure.Items[int.Parse(Regex.Match(row, @"\[(\d+)\] \[x\]$").Groups[1].Value) - 1].Act(null);
             Settle();
-            Assert.Contains("2 out of 3 lineups selected", Screen.Lines);
+            Assert.Contains("1 out of 2 lineups selected", Screen.Lines);
             Tap("SAVE");
             Assert.Equal("Generate Lineups", Current.Title);
-            Assert.Equal($"{found} lineups found, 2 checked", Status);
+            Assert.Equal($"{found} lineups found, 1 checked", Status);
         }
 
         [Fact]
