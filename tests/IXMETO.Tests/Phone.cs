@@ -54,6 +54,9 @@ namespace IXMETO.Tests
                 RedirectStandardError = true,
                 RedirectStandardOutput = true
             });
+            // Its request log is drained, so that a full pipe never stops the server.
+            site.BeginErrorReadLine();
+            site.BeginOutputReadLine();
             AppDomain.CurrentDomain.ProcessExit += (s, e) => site.Kill();
             for (int i = 0; i < 100 && !Listening(); i++)
             {
