@@ -97,9 +97,7 @@ namespace IXMETO.Tests
             Assert.Contains("IXMETO Help", new HttpClient().GetStringAsync(Settings.HelpLinkURL).Result);
 
             Back();
-            Tap("DraftKings");
-            Tap("NFL");
-            Tap(Utils.ConvertDKGameEstToLocalTime("02/05 1:00pm NFL Main"));
+            TapSlate("DraftKings", "NFL", "02/05 1:00pm NFL Main");
             Tap("DK");
             Assert.Equal("Select League", Current.Title);
             Tap("NFL");

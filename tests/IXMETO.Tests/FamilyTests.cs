@@ -22,9 +22,7 @@ namespace IXMETO.Tests
         public void EachFamilyBuildsLineupsThatKeepItsRules(string site, string league, string slate, string lineupPositions, int budget, bool twoGames)
         {
             BillingClient.Grant("premium_upgrade");
-            OpenSite(site);
-            Tap(league);
-            Tap(site == "DraftKings" ? Utils.ConvertDKGameEstToLocalTime(slate) : slate);
+            OpenSlate(site, league, slate);
             Tap("GENERATE");
 
             Sport sport = Utils.GetApp().getSport(site, league);

@@ -160,7 +160,15 @@ namespace IXMETO.Tests
 
         protected void OpenSlate(string site, string league, string slate)
         {
-            OpenSite(site);
+            Start();
+            Click("OK");
+            TapSlate(site, league, slate);
+        }
+
+        /// <summary>From Select Fantasy Site: the site, the league, then the slate (DraftKings' in local time).</summary>
+        protected static void TapSlate(string site, string league, string slate)
+        {
+            Tap(site);
             Tap(league);
             Tap(site == "DraftKings" ? Utils.ConvertDKGameEstToLocalTime(slate) : slate);
         }

@@ -10,13 +10,6 @@ namespace IXMETO.Tests
     {
         const string Main = "02/05 1:00pm NFL Main";
 
-        void OpenMainSlate()
-        {
-            OpenSite("DraftKings");
-            Tap("NFL");
-            Tap(Utils.ConvertDKGameEstToLocalTime(Main));
-        }
-
         string SelectedFile
         {
             get { return Path.Combine(Utils.GetDataFolder(false), "DraftKings", "NFL", "Selected_02_05_0100pm_NFL_Main.csv"); }
@@ -31,7 +24,7 @@ namespace IXMETO.Tests
         [Fact]
         public void TheAddListSortsClearsAndSavesTheChoiceWhichTheSlateReadsBack()
         {
-            OpenMainSlate();
+            OpenSlate("DraftKings", "NFL", Main);
             Tap("ADD");
             Assert.Equal("Player List", Current.Title);
             Tap("NAME");
@@ -55,16 +48,14 @@ namespace IXMETO.Tests
             Assert.Equal(new[] { "", "10004,10005", "", "", "", "" }, File.ReadAllLines(SelectedFile));
 
             Start();
-            Tap("DraftKings");
-            Tap("NFL");
-            Tap(Utils.ConvertDKGameEstToLocalTime(Main));
+            TapSlate("DraftKings", "NFL", Main);
             Assert.Contains(Screen.Lines, l => l.Contains(rbs[0]) && l.Contains(rbs[1]));
         }
 
         [Fact]
         public void LocksFollowTheOrderAndModeAndShowOnSelectPlayers()
         {
-            OpenMainSlate();
+            OpenSlate("DraftKings", "NFL", Main);
             Choose(1, 2);
             Tap("LOCK");
             Assert.Equal("Lock Players", Current.Title);
@@ -85,16 +76,14 @@ namespace IXMETO.Tests
         public void NewsOpensAccountForANonSubscriberAndTheNewsForASubscriber()
         {
             BillingClient.Grant("premium_upgrade");
-            OpenMainSlate();
+            OpenSlate("DraftKings", "NFL", Main);
             Tap("ADD");
             Tap("<news.png>");
             Assert.Equal("Account", Current.Title);
 
             BillingClient.Grant("playerstats_nfl_subscription");
             Start();
-            Tap("DraftKings");
-            Tap("NFL");
-            Tap(Utils.ConvertDKGameEstToLocalTime(Main));
+            TapSlate("DraftKings", "NFL", Main);
             Choose(0, 3);
             Tap("NEWS");
             Assert.Equal("BREAKING PLAYER NEWS", Dialog.Title);
@@ -106,7 +95,7 @@ namespace IXMETO.Tests
         [Fact]
         public void PullToRefreshDownloadsThePlayersAgainAndKeepsTheChoice()
         {
-            OpenMainSlate();
+            OpenSlate("DraftKings", "NFL", Main);
             Choose(0, 2);
             string players = Path.Combine(Utils.GetDataFolder(false), "DraftKings", "NFL", "DraftKings_02_05_0100pm_NFL_Main.csv");
             File.Delete(players);
@@ -121,7 +110,7 @@ namespace IXMETO.Tests
         [Fact]
         public void GenerateOnABasicAccountNamesThePositionsShortOfPlayersAndStays()
         {
-            OpenMainSlate();
+            OpenSlate("DraftKings", "NFL", Main);
             Tap("GENERATE");
             Assert.StartsWith("You are missing selections for QB, RB, WR, TE, FLEX, DST.", Dialog.Message);
             Click("OK");

@@ -58,9 +58,7 @@ namespace IXMETO.Tests
 
             BillingClient.RevokeAll();
             Start();
-            Tap("DraftKings");
-            Tap("NFL");
-            Tap(Utils.ConvertDKGameEstToLocalTime("02/05 1:00pm NFL Main"));
+            TapSlate("DraftKings", "NFL", "02/05 1:00pm NFL Main");
             Tap("STAGED");
             Assert.Equal(5, Salaries.Length);
         }
