@@ -233,12 +233,13 @@ namespace IXMETO
             stagedLineupsModel.LineupList.ForEach(lineup => { if (lineup.isChecked) lineupList.Add(lineup); });
 
             Utils.SaveLineups(iSport, lineupList, lineupFile, lineupPositionsTitle, lineupPositions);
+            string savedFile = fantasyOperator.Equals("DraftKings") ? Utils.ConvertDKGameEstToLocalTime(lineupFile, true) : lineupFile;
 
             string explorerPath;
             if (Device.RuntimePlatform.Equals("iOS"))
-                explorerPath = "On My Phone -> IXMETO -> " + fantasyOperator + " -> " + sport + " -> " + lineupFile;
+                explorerPath = "On My Phone -> IXMETO -> " + fantasyOperator + " -> " + sport + " -> " + savedFile;
             else // Is the Android environment.
-                explorerPath = "Internal Storage -> Download -> IXMETO -> " + fantasyOperator + " -> " + sport + " -> " + lineupFile;
+                explorerPath = "Internal Storage -> Download -> IXMETO -> " + fantasyOperator + " -> " + sport + " -> " + savedFile;
 
             string alertMsg = String.Format(Settings.SaveGenerationAlert, checkedLineupCount, explorerPath, fantasyOperator);
             string guide = Settings.GuideURL.Replace("{ixmeto_url}", Settings.ixmetoURL).Replace("{ixmeto_folder}", Settings.ixmetoFolder).Replace("{operator}", fantasyOperator);

@@ -180,7 +180,7 @@ namespace IXMETO
 
 				if (filenameFormat)
 				{
-					return prefix + localGameTime.Month.ToString("D2") + "_" + localGameTime.Day.ToString("D2") + "_" + hour12.ToString("D2") + localGameTime.Minute.ToString("D2") + startTimeAmPm + " " + gameNameBody;
+					return prefix + localGameTime.Month.ToString("D2") + "_" + localGameTime.Day.ToString("D2") + "_" + hour12.ToString("D2") + localGameTime.Minute.ToString("D2") + startTimeAmPm + separator + gameNameBody;
 				} 
 				else
 				{

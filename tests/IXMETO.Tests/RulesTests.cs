@@ -53,7 +53,7 @@ namespace IXMETO.Tests
 
             Assert.Equal($"*{local.Month}/{local.Day} {hour12}:{local.Minute:D2}{ampm} NFL Main",
                 Utils.ConvertDKGameEstToLocalTime("*02/05 7:05pm NFL Main"));
-            Assert.Equal($"IXMETO_{local.Month:D2}_{local.Day:D2}_{hour12:D2}{local.Minute:D2}{ampm} NFL.csv",
+            Assert.Equal($"IXMETO_{local.Month:D2}_{local.Day:D2}_{hour12:D2}{local.Minute:D2}{ampm}_NFL.csv",
                 Utils.ConvertDKGameEstToLocalTime("IXMETO_02_05_0705pm_NFL.csv", true));
             // Text that does not carry a time comes back as it was.
             Assert.Equal("Showdown", Utils.ConvertDKGameEstToLocalTime("Showdown"));

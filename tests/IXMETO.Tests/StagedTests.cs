@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Android.App;
 using Android.BillingClient.Api;
 using Xunit;
@@ -106,13 +107,14 @@ namespace IXMETO.Tests
             StageTopFive();
             Tap("SAVE");
 
-            string upload = Path.Combine(Utils.GetDataFolder(true), "DraftKings", "NFL", Utils.ConvertDKGameEstToLocalTime("IXMETO_02_05_0100pm_NFL_Main.csv", true));
-            string[] lines = File.ReadAllLines(upload);
+            // The dialog names the file as it was written.
+            Assert.StartsWith("5 lineups saved to Internal Storage -> Download -> IXMETO -> DraftKings -> NFL -> ", Dialog.Message);
+            string saved = Regex.Match(Dialog.Message, @"-> (IXMETO_\S+\.csv)").Groups[1].Value;
+            string[] lines = File.ReadAllLines(Path.Combine(Utils.GetDataFolder(true), "DraftKings", "NFL", saved));
             Assert.Equal("QB,RB,RB,WR,WR,WR,TE,FLEX,DST", lines[0]);
             Assert.Equal(6, lines.Length);
             Assert.Matches(@"^([A-Za-z ]+ \(\d+\),){8}[A-Z]+ Defense \(\d+\)$", lines[1]);
 
-            Assert.StartsWith("5 lineups saved", Dialog.Message);
             Assert.Equal(new[] { "RATE", "SHOW ME", "OK" }, Dialog.Buttons.Select(b => b.Text));
             Click("SHOW ME");
             Assert.Equal("http://localhost:8765/IXMETO/DraftKings/Guide.html", Activity.StartedUris.Last());
