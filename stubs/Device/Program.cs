@@ -1,7 +1,8 @@
 // Stand-in for the phone: starts the app's launcher activity and shows its screens as text. After
 // pending work settles it prints the screen; it reads commands from standard input:
 // N (tap or toggle item N), N TEXT (type into an entry, set a slider, pick a picker item), back,
-// refresh (pull to refresh), an empty line (print again), quit.
+// refresh (pull to refresh), an empty line (print again), quit. Disabled views take none of these;
+// a URI that the app opens is printed as "-- opened: URI --".
 using System;
 using Android.OS;
 using Device;
@@ -11,6 +12,12 @@ Android.App.Activity.Launch(typeof(IXMETO.Droid.MainActivity).Assembly);
 while (true)
 {
     Looper.MainLooper.RunUntilIdle();
+    // A phone shows the browser or the store for each URI that the app opened.
+    foreach (string uri in Android.App.Activity.StartedUris)
+    {
+        Console.WriteLine("-- opened: " + uri + " --");
+    }
+    Android.App.Activity.StartedUris.Clear();
     Screen screen = Screen.Read();
     Console.WriteLine(screen);
     Console.Write("> ");

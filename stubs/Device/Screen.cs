@@ -77,6 +77,12 @@ namespace Device
             return "[" + Items.Count + "] " + text;
         }
 
+        /// <summary>An input that takes touch and typing only while enabled, as a disabled tap is refused.</summary>
+        string Input(bool enabled, string text, Action<string> act)
+        {
+            return enabled ? Number(text, act) : text;
+        }
+
         static bool Inline(Element element)
         {
             return element is FlexLayout flex && flex.Direction == FlexDirection.Row
@@ -132,7 +138,7 @@ namespace Device
                     {
                         if (cell is SwitchCell switchCell)
                         {
-                            Lines.Add(Number(switchCell.Text + (switchCell.On ? " (on)" : " (off)"), _ => switchCell.On = !switchCell.On));
+                            Lines.Add(Input(switchCell.IsEnabled, switchCell.Text + (switchCell.On ? " (on)" : " (off)"), _ => switchCell.On = !switchCell.On));
                         }
                         else if (cell is ViewCell viewCell)
                         {
@@ -224,16 +230,16 @@ namespace Device
                     segments.Add(Number("<" + ((image.Source as FileImageSource)?.File ?? "image") + ">", tapped));
                     break;
                 case ImageButton button:
-                    segments.Add(Number("<button>", _ => button.SendClicked()));
+                    segments.Add(Input(button.IsEnabled, "<button>", _ => button.SendClicked()));
                     break;
                 case CheckBox checkBox:
-                    segments.Add(Number(checkBox.IsChecked ? "[x]" : "[ ]", _ => checkBox.IsChecked = !checkBox.IsChecked));
+                    segments.Add(Input(checkBox.IsEnabled, checkBox.IsChecked ? "[x]" : "[ ]", _ => checkBox.IsChecked = !checkBox.IsChecked));
                     break;
                 case Switch toggle:
-                    segments.Add(Number(toggle.IsToggled ? "(on)" : "(off)", _ => toggle.IsToggled = !toggle.IsToggled));
+                    segments.Add(Input(toggle.IsEnabled, toggle.IsToggled ? "(on)" : "(off)", _ => toggle.IsToggled = !toggle.IsToggled));
                     break;
                 case Entry entry:
-                    segments.Add(Number("_" + entry.Text + "_", typed =>
+                    segments.Add(Input(entry.IsEnabled, "_" + entry.Text + "_", typed =>
                     {
                         var controller = (IVisualElementController)entry;
                         controller.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
@@ -243,10 +249,10 @@ namespace Device
                     }));
                     break;
                 case Slider slider:
-                    segments.Add(Number("<" + slider.Value.ToString("F0", CultureInfo.InvariantCulture) + ">", value => slider.Value = double.Parse(value, CultureInfo.InvariantCulture)));
+                    segments.Add(Input(slider.IsEnabled, "<" + slider.Value.ToString("F0", CultureInfo.InvariantCulture) + ">", value => slider.Value = double.Parse(value, CultureInfo.InvariantCulture)));
                     break;
                 case Picker picker:
-                    segments.Add(Number("{" + picker.SelectedItem + "} of " + string.Join("|", picker.Items), choice =>
+                    segments.Add(Input(picker.IsEnabled, "{" + picker.SelectedItem + "} of " + string.Join("|", picker.Items), choice =>
                         picker.SelectedIndex = picker.Items.Contains(choice) ? picker.Items.IndexOf(choice) : int.Parse(choice)));
                     break;
                 case WebView web:
