@@ -232,8 +232,7 @@ namespace IXMETO
             // Only checked lineups are written to the upload file.
             stagedLineupsModel.LineupList.ForEach(lineup => { if (lineup.isChecked) lineupList.Add(lineup); });
 
-            Utils.SaveLineups(iSport, lineupList, lineupFile, lineupPositionsTitle, lineupPositions);
-            string savedFile = fantasyOperator.Equals("DraftKings") ? Utils.ConvertDKGameEstToLocalTime(lineupFile, true) : lineupFile;
+            string savedFile = Utils.SaveLineups(iSport, lineupList, lineupFile, lineupPositionsTitle, lineupPositions);
 
             string explorerPath;
             if (Device.RuntimePlatform.Equals("iOS"))

@@ -1365,7 +1365,8 @@ namespace IXMETO
 		/// <param name="localFilename">the CSV file name</param>
 		/// <param name="lineupPositionsTitle"></param>
 		/// <param name="lineupPositions"></param>
-		public static void SaveLineups(Sport iSport, List<Lineup> lineups, string localFilename, string lineupPositionsTitle, string lineupPositions)
+		/// <returns>the file name it is saved under (local time for DraftKings)</returns>
+		public static string SaveLineups(Sport iSport, List<Lineup> lineups, string localFilename, string lineupPositionsTitle, string lineupPositions)
 		{
 			try
 			{
@@ -1418,6 +1419,7 @@ namespace IXMETO
 			catch (Exception ex)
 			{
 			}
+			return localFilename;
 		}
 		
 		/// <summary>
