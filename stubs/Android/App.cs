@@ -97,8 +97,7 @@ namespace Android.App
 
             public Builder SetTitle(Java.Lang.ICharSequence title)
             {
-                dialog.Title = title?.ToString();
-                return this;
+                return SetTitle(title?.ToString());
             }
 
             public Builder SetTitle(string title)
@@ -109,8 +108,7 @@ namespace Android.App
 
             public Builder SetMessage(Java.Lang.ICharSequence message)
             {
-                dialog.Message = message?.ToString();
-                return this;
+                return SetMessage(message?.ToString());
             }
 
             public Builder SetMessage(string message)
