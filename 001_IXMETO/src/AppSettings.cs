@@ -53,9 +53,13 @@ namespace IXMETO
                         // Only the first '=' is significant. A value that contains '=' is cut off
                         // at that point.
                         string[] fields = record.Split('=');
-                        // An unknown name returns null here, and the property-type check on the
-                        // next line then throws.
+                        // An unknown name, e.g. one that an earlier version wrote, returns null
+                        // and its line is skipped.
                         PropertyInfo property = typeof(AppSettings).GetProperty(fields[0]);
+                        if (property == null)
+                        {
+                            continue;
+                        }
                         if(property.PropertyType == typeof(bool))
                         {
                             property.SetValue(null, Convert.ToBoolean(fields[1]));

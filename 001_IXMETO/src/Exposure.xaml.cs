@@ -168,7 +168,7 @@ namespace IXMETO
         async void SaveBtn_Clicked(object sender, System.EventArgs e)
         {
             // invoke save through the caller
-            callback(exposureViewModel.ExposureList[0].AllLineupPos);
+            callback(AllLineupPos);
             await Navigation.PopAsync();
         }
 

@@ -20,9 +20,14 @@ namespace IXMETO
 
             set
             {
+                // The handlers leave the earlier model before they join the new one, so each
+                // event fires once.
+                if (exposureViewModel != null)
+                {
+                    exposureViewModel.PropertyChanged -= ExposureViewModel_PropertyChanged;
+                    exposureViewModel.LineupListUpdated -= ExposureViewModel_LineupListUpdated;
+                }
                 exposureViewModel = value;
-                // Every assignment adds handlers without removing old ones, so reassigning the
-                // same model makes each event fire twice.
                 exposureViewModel.PropertyChanged += ExposureViewModel_PropertyChanged;
                 exposureViewModel.LineupListUpdated += ExposureViewModel_LineupListUpdated;
             }

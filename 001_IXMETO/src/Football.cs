@@ -48,15 +48,15 @@ namespace IXMETO
                             {
                                 for (int sss = ss + 1; (sss < FLEXs.Count) && !cancelOptimization; sss++)
                                 {
-                                    // The budget checks here cut off the rest of this loop and
-                                    // every deeper combination once the partial lineup is over
-                                    // budget, so a later FLEX candidate is never tried after an
-                                    // earlier one fails.
-                                    for (int ssss = sss + 1; (ssss < FLEXs.Count) && (Lineup.UnderBudget(budget, new Player[] { QBs1[i], FLEXs[s], FLEXs[ss], FLEXs[sss], FLEXs[ssss] })) && (Lineup.UnderBudget(budget, new Player[] { QBs1[i], FLEXs[s], FLEXs[ss], FLEXs[sss] })) && !cancelOptimization; ssss++)
+                                    // Each budget check tests only the picks made by the outer
+                                    // loops, so it cuts off the combinations built on an
+                                    // over-budget partial lineup, and a cheaper FLEX candidate is
+                                    // still tried after an expensive one.
+                                    for (int ssss = sss + 1; (ssss < FLEXs.Count) && (Lineup.UnderBudget(budget, new Player[] { QBs1[i], FLEXs[s], FLEXs[ss], FLEXs[sss] })) && !cancelOptimization; ssss++)
                                     {
                                         // Single-game DraftKings lineups have six players: one
                                         // from the first list and five distinct FLEX entries.
-                                        for (int sssss = ssss + 1; sssss < FLEXs.Count && !cancelOptimization; sssss++)
+                                        for (int sssss = ssss + 1; sssss < FLEXs.Count && (Lineup.UnderBudget(budget, new Player[] { QBs1[i], FLEXs[s], FLEXs[ss], FLEXs[sss], FLEXs[ssss] })) && !cancelOptimization; sssss++)
                                         {
                                             Lineup lineup = new Lineup(new Player[] { QBs1[i], FLEXs[s], FLEXs[ss], FLEXs[sss], FLEXs[ssss], FLEXs[sssss] });
 

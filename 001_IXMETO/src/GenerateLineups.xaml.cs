@@ -712,8 +712,8 @@ namespace IXMETO
             }
 
             // An entry larger than the number of lineups is clamped before the selection is
-            // rebuilt, so 200 typed with 90 lineups becomes 90.
-            if (Convert.ToInt32(statusUpdateModel.SelectTopCount) > statusUpdateModel.LineupList.Count)
+            // rebuilt, so 200 typed with 90 lineups becomes 90. A cleared entry is left empty.
+            if (!String.IsNullOrEmpty(statusUpdateModel.SelectTopCount) && Convert.ToInt32(statusUpdateModel.SelectTopCount) > statusUpdateModel.LineupList.Count)
             {
                 statusUpdateModel.SelectTopCount = statusUpdateModel.LineupList.Count.ToString();
             }
@@ -758,9 +758,10 @@ namespace IXMETO
                     int lineupCount = statusUpdateModel.LineupList.Count;
 
                     // When the requested number covers the whole list, every lineup is checked
-                    // without drawing.
+                    // without drawing, and the count is that of the list.
                     if (lineupCount <= count)
                     {
+                        count = lineupCount;
                         for (int i = 0; i < lineupCount; i++)
                         {
                             statusUpdateModel.LineupList[i].isChecked = true;
@@ -811,7 +812,7 @@ namespace IXMETO
             }
 
             // Same clamping as the Top entry, then the random draw is redone.
-            if (Convert.ToInt32(statusUpdateModel.SelectRandomCount) > statusUpdateModel.LineupList.Count)
+            if (!String.IsNullOrEmpty(statusUpdateModel.SelectRandomCount) && Convert.ToInt32(statusUpdateModel.SelectRandomCount) > statusUpdateModel.LineupList.Count)
             {
                 statusUpdateModel.SelectRandomCount = statusUpdateModel.LineupList.Count.ToString();
             }

@@ -20,8 +20,13 @@ namespace IXMETO
 
             set
             {
+                // Handlers are moved from the earlier model to the new one.
+                if (statusUpdateModel != null)
+                {
+                    statusUpdateModel.PropertyChanged -= StatusUpdateViewModel_PropertyChanged;
+                    statusUpdateModel.LineupListUpdated -= StatusUpdateModel_LineupListUpdated;
+                }
                 statusUpdateModel = value;
-                // Handlers are added on every assignment and never removed.
                 statusUpdateModel.PropertyChanged += StatusUpdateViewModel_PropertyChanged;
                 statusUpdateModel.LineupListUpdated += StatusUpdateModel_LineupListUpdated;
             }

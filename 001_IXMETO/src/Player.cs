@@ -117,7 +117,8 @@ namespace IXMETO
             this.Position = player.Position;
             this.FPPG = player.FPPG;
             this.Salary = player.Salary;
-            this.GameInfo = GetContest(player.GameInfo);
+            // The copied GameInfo is already the opponent string, so it is not parsed again.
+            this.GameInfo = player.GameInfo;
             this.ProjectedPoints = player.ProjectedPoints;
             this.InjuryStatus = player.InjuryStatus;
             this.InjuryType = player.InjuryType;

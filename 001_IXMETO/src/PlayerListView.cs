@@ -18,9 +18,14 @@ namespace IXMETO
             get { return playerListViewModel; }
             set
             {
+                // The handlers leave an earlier model first, so only the new model drives this
+                // view.
+                if (playerListViewModel != null)
+                {
+                    playerListViewModel.PropertyChanged -= PlayerListViewModel_PropertyChanged;
+                    playerListViewModel.LineupListUpdated -= PlayerListViewModel_LineupListUpdated;
+                }
                 playerListViewModel = value;
-                // Each assignment adds handlers and never removes the ones on an earlier model, so
-                // the old model keeps driving this view.
                 playerListViewModel.PropertyChanged += PlayerListViewModel_PropertyChanged;
                 playerListViewModel.LineupListUpdated += PlayerListViewModel_LineupListUpdated;
             }
@@ -68,8 +73,8 @@ namespace IXMETO
                 String Headline = "";
                  
                 // Contains relies on Player equality, so the checkbox is checked only if the
-                // selected list holds the same instance or an equal one.
-                Boolean IsChecked = playerListViewModel.SelectedPlayerList.Contains(player);
+                // selected list holds the same instance or an equal one; with no list yet, none is.
+                Boolean IsChecked = playerListViewModel.SelectedPlayerList != null && playerListViewModel.SelectedPlayerList.Contains(player);
 
                 // Projected points, injury and headline stay empty without an active subscription.
                 if (playerListViewModel.HasActiveSubscription)
@@ -135,7 +140,7 @@ namespace IXMETO
                 {
                     var player = playerListViewModel.PrioritizedPlayerList[rowCount++];
 
-                    Boolean IsChecked = playerListViewModel.SelectedPlayerList.Contains(player);
+                    Boolean IsChecked = playerListViewModel.SelectedPlayerList != null && playerListViewModel.SelectedPlayerList.Contains(player);
 
                     Boolean HotNews = false;
 

@@ -226,12 +226,15 @@ namespace IXMETO
 
             int count = RequiredCount.SelectedIndex;
             int mode = RequiredMode.SelectedIndex;
-            // Stops at the list length when fewer players come back than the lock count. Players
-            // past count keep whatever Required value they already had.
-            for (int i = 0; i < count && i < playerPriorityViewModel.PrioritizedPlayerList.Count; i++)
+            // The top count players are locked with the picker's mode and the rest unlocked, as
+            // the picker does; unlocked players keep their old RequiredMode.
+            for (int i = 0; i < playerPriorityViewModel.PrioritizedPlayerList.Count; i++)
             {
-                playerPriorityViewModel.PrioritizedPlayerList[i].Required = true;
-                playerPriorityViewModel.PrioritizedPlayerList[i].RequiredMode = mode;
+                playerPriorityViewModel.PrioritizedPlayerList[i].Required = i < count;
+                if (i < count)
+                {
+                    playerPriorityViewModel.PrioritizedPlayerList[i].RequiredMode = mode;
+                }
             }
 
             playerPriorityViewModel.FireLineupListUpdatedEvent();

@@ -18,9 +18,14 @@ namespace IXMETO
             get { return playerPriorityViewModel; }
             set
             {
+                // The earlier model's handlers are detached, so they do not pile up when the
+                // model is reassigned.
+                if (playerPriorityViewModel != null)
+                {
+                    playerPriorityViewModel.PropertyChanged -= PlayerPriorityViewModel_PropertyChanged;
+                    playerPriorityViewModel.LineupListUpdated -= PlayerPriorityViewModel_LineupListUpdated;
+                }
                 playerPriorityViewModel = value;
-                // Handlers pile up when the model is reassigned, because earlier ones are never
-                // detached.
                 playerPriorityViewModel.PropertyChanged += PlayerPriorityViewModel_PropertyChanged;
                 playerPriorityViewModel.LineupListUpdated += PlayerPriorityViewModel_LineupListUpdated;
             }

@@ -56,7 +56,7 @@ namespace IXMETO
 
         /// <summary>
         /// Expects fixed positions "MM/dd/yyyy hh:mm" with optional AM/PM, e.g. "03/14/2021 07:30
-        /// PM" gives 19:30. 12 PM stays 12, and 12 AM also stays 12.
+        /// PM" gives 19:30. 12 PM stays 12, and 12 AM becomes 0.
         /// </summary>
         private DateTime ParseExpirationDate(string expirationDate)
         {
@@ -66,6 +66,10 @@ namespace IXMETO
             if (expirationDate.Contains("PM") && hour > 0 && hour < 12)
             {
                 hour += 12;
+            }
+            else if (expirationDate.Contains("AM") && hour == 12)
+            {
+                hour = 0;
             }
             return new DateTime(Int32.Parse(expirationDate.Substring(6, 4)), Int32.Parse(expirationDate.Substring(0, 2)), Int32.Parse(expirationDate.Substring(3, 2)), hour, Int32.Parse(expirationDate.Substring(14, 2)), 0);
         }

@@ -460,9 +460,9 @@ namespace IXMETO
                 return;
 
             // Clamps the typed count to the number of lineups before reselecting, e.g. 25 typed
-            // with 18 lineups becomes 18. Convert.ToInt32 returns 0 for a null string and throws
+            // with 18 lineups becomes 18. A cleared entry is left empty; Convert.ToInt32 throws
             // on text that is not a number.
-            if (Convert.ToInt32(stagedLineupsModel.SelectTopCount) > stagedLineupsModel.LineupList.Count)
+            if (!String.IsNullOrEmpty(stagedLineupsModel.SelectTopCount) && Convert.ToInt32(stagedLineupsModel.SelectTopCount) > stagedLineupsModel.LineupList.Count)
                 stagedLineupsModel.SelectTopCount = stagedLineupsModel.LineupList.Count.ToString();
 
             // Treats leaving the entry as a request to apply Top with the new count.
@@ -514,16 +514,16 @@ namespace IXMETO
 
                         Random rand = new Random();
                         List<int> indexList = new List<int>();
-                        // Draws distinct indexes until randomCount are held. The loop ends only
-                        // when randomCount is no more than count, which the count entry handler
-                        // enforces by clamping; an equal count takes the branch above instead of
-                        // drawing.
-                        do
+                        // Draws distinct indexes until randomCount are held, none for a count of
+                        // 0. The loop ends only when randomCount is no more than count, which the
+                        // count entry handler enforces by clamping; an equal count takes the
+                        // branch above instead of drawing.
+                        while (indexList.Count < randomCount)
                         {
                             int random = rand.Next(0, count);
                             if (!indexList.Contains(random))
                                 indexList.Add(random);
-                        } while (indexList.Count != randomCount);
+                        }
 
                         indexList.ForEach(pos => { stagedLineupsModel.LineupList[pos].isChecked = true; });
                     }
@@ -544,8 +544,8 @@ namespace IXMETO
                 return;
 
             // Clamps the typed count to the number of lineups so the random draw can finish, e.g.
-            // 25 typed with 18 lineups becomes 18.
-            if (Convert.ToInt32(stagedLineupsModel.SelectRandomCount) > stagedLineupsModel.LineupList.Count)
+            // 25 typed with 18 lineups becomes 18. A cleared entry is left empty.
+            if (!String.IsNullOrEmpty(stagedLineupsModel.SelectRandomCount) && Convert.ToInt32(stagedLineupsModel.SelectRandomCount) > stagedLineupsModel.LineupList.Count)
                 stagedLineupsModel.SelectRandomCount = stagedLineupsModel.LineupList.Count.ToString();
 
             SelectRandom_CheckedChanged(sender, new CheckedChangedEventArgs(true));

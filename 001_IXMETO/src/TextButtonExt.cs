@@ -64,9 +64,8 @@ namespace IXMETO
                 var tapped = new TapGestureRecognizer();
                 tapped.Tapped += (s, e) =>
                 {
-                    // ButtonHandler is invoked without a null check, so an enabled button with no
-                    // handler throws when tapped.
-                    ButtonHandler.Invoke(s, e);
+                    // A button made without a handler, as from XAML, does nothing when tapped.
+                    ButtonHandler?.Invoke(s, e);
                 };
                 textLabel.GestureRecognizers.Add(tapped);
             }

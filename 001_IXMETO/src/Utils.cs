@@ -377,11 +377,10 @@ namespace IXMETO
                     {
                         foreach (String sportDir in LoadDirectory(operatorDir, "", usePublicFolder))
                         {
-                            // ReadGames returns null when the games file cannot be read, and the
-                            // foreach then throws; the outer catch ends the whole sweep for that
-                            // folder.
+                            // ReadGames returns null when the games file cannot be read; the files
+                            // of the sport folder are then checked against no games.
                             List<string> entryGames = ReadGames(operatorDir, sportDir);  // operator, sport, gameCsvFile
-                            foreach (String filename in entryGames)
+                            foreach (String filename in Directory.EnumerateFiles(BuildFilepath(operatorDir, sportDir, null, usePublicFolder)).Select(Path.GetFileName))
 							{
 								Boolean delete = false;
 								if (IsLineupFile(operatorDir, filename))
@@ -816,10 +815,13 @@ namespace IXMETO
 				if (appendToExsiting)
 				{
 					existingLineups = LoadGeneratedLineups(iSport, positions, lineupPositions, filename);
-					existingLineups.ForEach(lineup =>
+					// The file's own lines are kept as they are: the loader stops at 5 lineups on a
+					// Basic account, and at 500, and skips lines it cannot read, so writing back
+					// only what it returned would delete the rest.
+					if (Exists(iSport.fantasyOperator, iSport.leagueName, filename))
 					{
-						lines.Add(lineup.saveLineupAsIDString());
-					});
+						lines.AddRange(LoadFile(iSport.fantasyOperator, iSport.leagueName, filename));
+					}
 				} else
 				{
 					existingLineups = new List<Lineup>();
@@ -1338,9 +1340,8 @@ namespace IXMETO
 		// used for display tabular results on Select screen
 		public static List<string> getLineupDisplayList(List<Lineup[]> lineupBlocks, Int32[] currentLineupBlockCount)
 		{
-			// getLineupList also returns null for an empty block list, and the foreach below then
-			// throws.
-			if (lineupBlocks == null)
+			// getLineupList also returns null for an empty block list, so that gives null too.
+			if ((lineupBlocks == null) || (lineupBlocks.Count == 0))
             {
                 // ignore previous optimized result
                 return null;
@@ -1503,8 +1504,8 @@ namespace IXMETO
 			String localFilePath = BuildFilepath(fantasyOperator, sport, filename, usePublicFolder);
 			if (IsDirectory)
 			{
-				// The directory form lists full file paths, not bare names.
-				return Directory.EnumerateFiles(localFilePath);
+				// The directory form lists the names of the folders in it.
+				return Directory.EnumerateDirectories(localFilePath).Select(Path.GetFileName);
 			}
 			return File.ReadLines(localFilePath);
 		}

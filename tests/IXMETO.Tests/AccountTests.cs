@@ -33,6 +33,8 @@ namespace IXMETO.Tests
             Tap("Account");
             Assert.Contains("InAppProducts.RetrieveAllProducts", File.ReadAllText(Log));
 
+            // A line that names no setting, as an earlier version may have written, is passed over.
+            File.AppendAllLines(Path.Combine(Utils.GetDataFolder(false), "Settings.txt"), new[] { "RetiredSetting=1" });
             Start();
             Assert.Contains("App.OnStart", File.ReadAllText(Log));
             Tap("Settings");

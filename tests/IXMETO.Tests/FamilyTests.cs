@@ -79,6 +79,20 @@ namespace IXMETO.Tests
         }
 
         [Fact]
+        public void ASingleGameRunStillTriesCheaperFlexPlayersAfterAnExpensiveOne()
+        {
+            OpenSite("DraftKings");
+            Sport sport = Utils.GetApp().getSport("DraftKings", "NFL");
+            sport.getSelectedPlayerList("CPT").Add(P("q", "BUF", "@MIA", 9000));
+            // Every lineup with x is over the budget; the only one within it comes after x in the list.
+            sport.getSelectedPlayerList("FLEX").AddRange(new[] { P("a", "BUF", "@MIA", 8000), P("b", "MIA", "vBUF", 8000),
+                P("c", "BUF", "@MIA", 8000), P("x", "MIA", "vBUF", 20000), P("d", "MIA", "vBUF", 8000), P("e", "BUF", "@MIA", 8000) });
+
+            sport.GenerateLineups("DraftKings", "NFL", "S", 50000, "CPT;FLEX;FLEX;FLEX;FLEX;FLEX", 0, 0, (status, result, analyzed, found) => { });
+            Assert.Equal(new[] { "q", "a", "b", "c", "d", "e" }, Assert.Single(sport.getLineupList()).players.Select(p => p.ID));
+        }
+
+        [Fact]
         public void OperatorRulesStackingAndTheAnalysisRejectWhatTheyForbid()
         {
             OpenSite("DraftKings");

@@ -10,15 +10,6 @@ namespace IXMETO.Tests
     /// <summary>GENERATE: the optimizer run, its list, and the rules each sport family's lineups keep.</summary>
     public class GenerateTests : PhoneTest
     {
-        /// <summary>Checks box k of the Select row: 0 All, 1 Top, 2 Random.</summary>
-        static void Select(int k)
-        {
-            Device.Screen screen = Screen;
-            string row = screen.Lines.First(l => l.StartsWith("Select:"));
-            screen.Items[int.Parse(Regex.Matches(row, @"\[(\d+)\] \[.\]")[k].Groups[1].Value) - 1].Act(null);
-            Settle();
-        }
-
         [Fact]
         public void GenerateListsTheKeptLineupsBySalaryAndTheListSelectsAllTopRandomAndExposure()
         {
@@ -36,6 +27,9 @@ namespace IXMETO.Tests
             Pick("_10_", "3");
             Assert.Equal($"{found} lineups found, 3 checked", Status);
             Assert.Equal(3, Screen.Lines.Count(l => l.EndsWith("[x]")));
+            // A cleared count changes nothing.
+            Pick("_3_", "");
+            Assert.Equal($"{found} lineups found, 3 checked", Status);
 
             Select(1);      // Top
             Pick("_" + found + "_", "200");
@@ -44,6 +38,8 @@ namespace IXMETO.Tests
             Pick("_" + found + "_", "2");
             Assert.Equal($"{found} lineups found, 2 checked", Status);
             Assert.Equal(2, Screen.Lines.Count(l => l.EndsWith("[x]")));
+            Pick("_2_", "");
+            Assert.Equal($"{found} lineups found, 2 checked", Status);
 
             Tap("EXPOSURE");
             Assert.Equal("Exposure", Current.Title);
@@ -84,6 +80,19 @@ namespace IXMETO.Tests
 
             Assert.Equal("0 lineups found, 0 checked", Status);
             Assert.StartsWith("0 lineups found.", Dialog.Message);
+        }
+
+        [Fact]
+        public void RandomForMoreLineupsThanWereFoundChecksAndCountsThemAll()
+        {
+            ChooseAll();
+            SetSlider(0, 100);
+            Tap("GENERATE");
+            int found = Salaries.Length;
+            Assert.InRange(found, 1, 9);
+
+            Select(2);      // Random, for 10
+            Assert.Equal($"{found} lineups found, {found} checked", Status);
         }
 
         [Fact]

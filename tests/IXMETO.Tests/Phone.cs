@@ -151,6 +151,15 @@ namespace IXMETO.Tests
             Tap("SAVE");
         }
 
+        /// <summary>Checks box k of the Select row: 0 All, 1 Top, 2 Random.</summary>
+        protected static void Select(int k)
+        {
+            Device.Screen screen = Screen;
+            string row = screen.Lines.First(l => l.StartsWith("Select:"));
+            screen.Items[int.Parse(Regex.Matches(row, @"\[(\d+)\] \[.\]")[k].Groups[1].Value) - 1].Act(null);
+            Settle();
+        }
+
         /// <summary>Acts on the first item whose text starts so, e.g. a picker "{0} of ...".</summary>
         protected static void Pick(string start, string choice)
         {
@@ -195,6 +204,12 @@ namespace IXMETO.Tests
         protected void ChooseAll()
         {
             OpenSlate("DraftKings", "NFL", "02/05 1:00pm NFL Main");
+            ChooseEveryPlayer();
+        }
+
+        /// <summary>On Select Players of the DraftKings NFL main slate: every player of each position.</summary>
+        protected static void ChooseEveryPlayer()
+        {
             int[] counts = { 3, 4, 5, 3, 12, 3 };
             for (int group = 0; group < counts.Length; group++)
             {

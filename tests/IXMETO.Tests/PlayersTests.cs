@@ -63,6 +63,12 @@ namespace IXMETO.Tests
             Assert.StartsWith("^Mason Turner", Screen.Lines.First(l => l.Contains("Mason Turner")));
             Tap("<up_arrow.png>");
             Assert.StartsWith("^Nolan Dalton", Screen.Lines.First(l => l.Contains("RB ")));
+            // A pull to refresh brings back the saved order, and the lock stays on the top one only.
+            Screen.Refresh();
+            Settle();
+            Assert.StartsWith("^Mason Turner", Screen.Lines.First(l => l.Contains("RB ")));
+            Assert.Single(Screen.Lines, l => l.StartsWith("^"));
+            Tap("<up_arrow.png>");
             Pick("{1+} of", "all");
             Tap("SAVE");
 

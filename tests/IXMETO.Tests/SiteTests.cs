@@ -44,6 +44,19 @@ namespace IXMETO.Tests
         }
 
         [Fact]
+        public void ADownloadThatTheSiteRefusesStillReportsBack()
+        {
+            OpenSite("DraftKings");
+            string done = null;
+
+            // The site has no games file for the inactive league.
+            Utils.DownloadGamesFile("DraftKings", "CFL", league => done = league);
+            Settle();
+            Assert.Equal("CFL", done);
+            Assert.False(File.Exists(Path.Combine(Utils.GetDataFolder(false), "DraftKings", "CFL", "Games.csv")));
+        }
+
+        [Fact]
         public void ASlateOpensSelectPlayersWithAGroupForEachPosition()
         {
             OpenSite("FanDuel");

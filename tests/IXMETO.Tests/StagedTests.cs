@@ -44,6 +44,13 @@ namespace IXMETO.Tests
             Tap("STAGED");
             Assert.Equal("Staged Lineups", Current.Title);
             Assert.Equal("5 staged lineups, 5 checked", Status);
+
+            Select(2);      // Random
+            Pick("_5_", "0");
+            Assert.Equal("5 staged lineups, 0 checked", Status);
+            Select(1);      // Top
+            Pick("_5_", "");
+            Assert.Equal("5 staged lineups, 5 checked", Status);
         }
 
         [Fact]
@@ -62,6 +69,12 @@ namespace IXMETO.Tests
             TapSlate("DraftKings", "NFL", "02/05 1:00pm NFL Main");
             Tap("STAGED");
             Assert.Equal(5, Salaries.Length);
+
+            // Staging more keeps the stored lineups that a Basic account does not read.
+            Back();
+            ChooseEveryPlayer();
+            StageTopFive();
+            Assert.True(File.ReadAllLines(Generated).Length >= found);
         }
 
         [Fact]
