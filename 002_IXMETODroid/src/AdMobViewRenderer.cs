@@ -34,11 +34,11 @@ namespace IXMETO.Droid
         {
             base.OnElementPropertyChanged(sender, e);
 
-            // Only the ad unit id is pushed to the native view. Other property changes are
-            // ignored.
+            // Only a new ad unit id reaches the native side, as a new banner with its size and an
+            // ad request: an AdView takes its id once. Other property changes are ignored.
             if (e.PropertyName == "AdUnitId")
             {
-                Control.AdUnitId = Element.AdUnitId;
+                SetNativeControl(CreateAdView());
             }
         }
 

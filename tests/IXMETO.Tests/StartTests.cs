@@ -41,6 +41,10 @@ namespace IXMETO.Tests
             Assert.Equal("Settings", Current.Title);
             Assert.Equal(asked + 1, AdView.Requests.Count);
             Assert.Equal(Settings.SettingsAd, AdView.Requests.Last());
+
+            // An ad unit given after the banner was made is asked for too.
+            ((AdMobView)Current.FindByName("Ad")).AdUnitId = Settings.AccountAd + "-later";
+            Assert.Equal(Settings.AccountAd + "-later", AdView.Requests.Last());
         }
 
         [Fact]
