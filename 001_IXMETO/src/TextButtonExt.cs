@@ -49,7 +49,8 @@ namespace IXMETO
                     Text = Text,
                     IsVisible = IsVisible,
                     IsEnabled = IsEnabled,
-                    Style = (Style)(Application.Current.Resources[StyleName])
+                    // With no style name, or one the application resources lack, the label has no style.
+                    Style = StyleName != null && Application.Current.Resources.TryGetValue(StyleName, out object style) ? (Style)style : null
                 };
 
             // A disabled label gets no tap handler and a fixed grey, and any TextColor is ignored.

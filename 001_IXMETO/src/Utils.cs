@@ -73,20 +73,22 @@ namespace IXMETO
 
 		public static String ConvertDKGameEstToLocalTime(String game, Boolean filenameFormat = false)
 		{
+			// Text that does not parse comes back as it was, prefix and all.
+			String original = game;
 			try
 			{
 				DateTime now = DateTime.Now;
 				int dkGameTimezone_ESToffset = 5;
-				// EST starts at 2AM Mar 8 2020
+				// EDT runs from the second Sunday in March to the first Sunday in November
 				if (now.Month > 3 && now.Month < 11)
 				{
 					dkGameTimezone_ESToffset = 4;
 				}
-				else if (now.Month == 3 && now.Day >= 8)
+				else if (now.Month == 3 && now.Day >= 8 + (7 - (int)new DateTime(now.Year, 3, 1).DayOfWeek) % 7)
 				{
 					dkGameTimezone_ESToffset = 4;
 				}
-				else if (now.Month == 11 && now.Day == 1)
+				else if (now.Month == 11 && now.Day < 1 + (7 - (int)new DateTime(now.Year, 11, 1).DayOfWeek) % 7)
 				{
 					dkGameTimezone_ESToffset = 4;
 				}
@@ -144,8 +146,9 @@ namespace IXMETO
 					hour = Convert.ToInt32(gameTime.Substring(0, 2));
 					min = Convert.ToInt32(gameTime.Substring(2, 2));
 				}
-				// 12pm stays at 12; 12am also stays at 12, so midnight is not mapped to hour 0.
+				// 12pm stays at 12; 12am is midnight, hour 0.
 				if (hour < 12 && startTimeAmPm.Equals("pm", StringComparison.CurrentCultureIgnoreCase)) hour += 12;
+				else if (hour == 12 && startTimeAmPm.Equals("am", StringComparison.CurrentCultureIgnoreCase)) hour = 0;
 
 				// cross year if new year falls before current month
 				if (now.Month == 12 && Convert.ToInt32(month) != now.Month) year += 1;
@@ -190,7 +193,7 @@ namespace IXMETO
 			{
 
 			}
-			return game;
+			return original;
 		}
 
 		// GAMES ///////////////////////////////////////////////////////
@@ -405,16 +408,14 @@ namespace IXMETO
 								}
 								if (delete)
 								{
-									// Deletes always use the private data folder, even during the
-									// public-folder pass.
-									File.Delete(Path.Combine(GetDataFolder(false), operatorDir, sportDir, filename));
+									// Deletes use the folder of the pass, private or public.
+									File.Delete(Path.Combine(GetDataFolder(usePublicFolder), operatorDir, sportDir, filename));
 									// if the file to delete is a lineup file, and a generated file with the name matched the lineup file exists, delete it
 									// Selected_xxxxxxxxxxx.csv might or might not have a matching IXMETO_myadd.csv file. 
 									// When Selected_xxxxxxxxxxx.csv is saved, the IXMETO_myadd.csv file is saved at the same time
 									String lineupFileName = filename.Replace("Selected_", "IXMETO_");
-                                    // This companion name has no folder, so File.Exists resolves
-                                    // it against the working directory, not the sport folder.
-                                    lineupFileName = lineupFileName.Replace("Generated_", "IXMETO_");
+                                    // The companion file is looked for in the same sport folder.
+                                    lineupFileName = Path.Combine(GetDataFolder(usePublicFolder), operatorDir, sportDir, lineupFileName.Replace("Generated_", "IXMETO_"));
 
                                     if (File.Exists(lineupFileName))
 									{
@@ -929,6 +930,8 @@ namespace IXMETO
 					// iterate the players in the lineup
 					for (int i = 0; i < lp.Length; i++)
 					{
+						// A slot is searched afresh, so it never keeps the previous slot's player.
+						foundPlayer = null;
 						List<Player> playerList = iSport.getAllPlayerList(lp[i]);
 						if (playerList != null)
 						{
@@ -1304,10 +1307,10 @@ namespace IXMETO
 
 		public static int calcTotalLineupBlockSize(List<Lineup[]> lineupBlocks, Int32[] currentLineupBlockCount)
 		{
-			if (lineupBlocks == null) return 0;
+			if ((lineupBlocks == null) || (lineupBlocks.Count == 0)) return 0;
 
 			// Every block but the last is taken as full; e.g. 3 blocks with 120 in the last gives
-			// 2*500+120=1120. An empty block list with a count of 0 gives -500.
+			// 2*500+120=1120.
 			return (lineupBlocks.Count - 1) * 500 + currentLineupBlockCount[0];
 		}
 

@@ -44,8 +44,10 @@ namespace IXMETO.Tests
         public void DraftKingsEasternTimeBecomesLocalInBothForms()
         {
             DateTime now = DateTime.Now;
-            // The code's own rule: Eastern daylight time from March 8 to November 1, by today's date.
-            int offset = (now.Month > 3 && now.Month < 11) || (now.Month == 3 && now.Day >= 8) || (now.Month == 11 && now.Day == 1) ? 4 : 5;
+            // The code's own rule: Eastern daylight time from the second Sunday in March to the first
+            // Sunday in November, by today's date.
+            int march = 8 + (7 - (int)new DateTime(now.Year, 3, 1).DayOfWeek) % 7, november = 1 + (7 - (int)new DateTime(now.Year, 11, 1).DayOfWeek) % 7;
+            int offset = (now.Month > 3 && now.Month < 11) || (now.Month == 3 && now.Day >= march) || (now.Month == 11 && now.Day < november) ? 4 : 5;
             int year = now.Year + (now.Month == 12 ? 1 : 0);
             DateTime local = new DateTimeOffset(year, 2, 5, 19, 5, 0, TimeSpan.FromHours(-offset)).LocalDateTime;
             int hour12 = local.Hour > 12 ? local.Hour - 12 : local.Hour;
