@@ -136,9 +136,9 @@ namespace IXMETO
             var operatorLabel = (Label)slBreadCrumbs.Children[1];
 
             operatorLabel.Text = SelectOperator.OperatorShortName(fantasyOperator);
-            operatorLabel.TextColor = Color.FromRgb(Convert.ToInt32(int.Parse(colorString.Substring(1, 2), NumberStyles.HexNumber)),
-                    Convert.ToInt32(int.Parse(colorString.Substring(3, 2), NumberStyles.HexNumber)), Convert.ToInt32(int.Parse(colorString.Substring(5, 2), 
-                    NumberStyles.HexNumber)));
+            operatorLabel.TextColor = Color.FromRgb(int.Parse(colorString.Substring(1, 2), NumberStyles.HexNumber),
+                    int.Parse(colorString.Substring(3, 2), NumberStyles.HexNumber), int.Parse(colorString.Substring(5, 2), 
+                    NumberStyles.HexNumber));
 
             operatorLabel.IsVisible = true;
             operatorLabel.IsEnabled = true;
@@ -157,9 +157,9 @@ namespace IXMETO
             var sportLabel = (Label)slBreadCrumbs.Children[2];
 
             sportLabel.Text = league;
-            sportLabel.TextColor = Color.FromRgb(Convert.ToInt32(int.Parse(colorString.Substring(1, 2), NumberStyles.HexNumber)),
-                Convert.ToInt32(int.Parse(colorString.Substring(3, 2), NumberStyles.HexNumber)), Convert.ToInt32(int.Parse(colorString.Substring(5, 2), 
-                    NumberStyles.HexNumber)));
+            sportLabel.TextColor = Color.FromRgb(int.Parse(colorString.Substring(1, 2), NumberStyles.HexNumber),
+                int.Parse(colorString.Substring(3, 2), NumberStyles.HexNumber), int.Parse(colorString.Substring(5, 2), 
+                    NumberStyles.HexNumber));
 
             sportLabel.IsVisible = true;
             sportLabel.IsEnabled = true;

@@ -31,9 +31,6 @@ namespace IXMETO
             this.IsFeedAvailable = IsFeedAvailable;
             this.HasSubscription = HasSubscription;
             this.CheckedChangedHandler = CheckedChangedHandler;
-            this.IsChecked = IsChecked;
-            this.IsFeedAvailable = IsFeedAvailable;
-            this.HasSubscription = HasSubscription;
         }
 
 

@@ -75,15 +75,15 @@ namespace IXMETO
             Utils.InitAd(accountType, Ad, Settings.GenerateLineupsAd);
 
             // Top Right Button
-            UpgradeBtn = (Label)new TextButtonExt("Upgrade", "UpgradeButton", !Utils.IsPremiumAccountType(accountType), true, new EventHandler(UpgradeBtn_Clicked))
+            UpgradeBtn = new TextButtonExt("Upgrade", "UpgradeButton", !Utils.IsPremiumAccountType(accountType), true, UpgradeBtn_Clicked)
                 .ProvideValue(null);
             HeaderRow.Children.Add(UpgradeBtn);
 
-            StopBtn = (Label)new TextButtonExt("STOP", "HeaderButton", false, true, new EventHandler(StopBtn_Clicked))
+            StopBtn = new TextButtonExt("STOP", "HeaderButton", false, true, StopBtn_Clicked)
                 .ProvideValue(null);
-            ExposureBtn = (Label)new TextButtonExt("EXPOSURE", "HeaderButton", false, true, new EventHandler(ExposureBtn_Clicked))
+            ExposureBtn = new TextButtonExt("EXPOSURE", "HeaderButton", false, true, ExposureBtn_Clicked)
                 .ProvideValue(null);
-            StageLineupsBtn = (Label)new TextButtonExt("STAGE", "HeaderButton", false, true, new EventHandler(StageBtn_Clicked))
+            StageLineupsBtn = new TextButtonExt("STAGE", "HeaderButton", false, true, StageBtn_Clicked)
                 .ProvideValue(null);
 
             // Top Right Buttons
@@ -159,7 +159,7 @@ namespace IXMETO
 
                 // All stays ticked only while every lineup is checked; any manual toggle drops Top
                 // and Random, since the selection no longer matches either rule.
-                statusUpdateModel.SelectAll = (checkedLineupCount == statusUpdateModel.LineupList.Count) ? true : false;
+                statusUpdateModel.SelectAll = checkedLineupCount == statusUpdateModel.LineupList.Count;
                 statusUpdateModel.SelectTop = false;
                 statusUpdateModel.SelectRandom = false;
 

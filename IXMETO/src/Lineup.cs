@@ -35,9 +35,7 @@ namespace IXMETO
         /// </summary>
         public Lineup(bool isChecked, params Player[] players)
         {
-            // The empty value is overwritten at once by a fresh GUID, so every lineup gets a
-            // distinct ID even for identical players.
-            this.ID = "";
+            // A fresh GUID gives every lineup a distinct ID even for identical players.
             this.ID = Guid.NewGuid().ToString();
             this.isChecked = isChecked;
             this.players = players;
@@ -71,7 +69,6 @@ namespace IXMETO
         /// </summary>
         public Lineup(bool isChecked, int requiredCount, int someCount, params Player[] players)
         {
-            this.ID = "";
             this.ID = Guid.NewGuid().ToString();
             this.isChecked = isChecked;
             this.players = players;

@@ -56,10 +56,10 @@ namespace IXMETO
             Sport sport = app.getSport(this.fantasyOperator, this.league);
             selPlayers = sport.getSelectedPlayerList(this.position);
 
-            UpgradeBtn = new TextButtonExt("Upgrade", "UpgradeButton", !Utils.IsPremiumAccountType(accountType), true, UpgradeBtn_Clicked).ProvideValue(null) as Label;
+            UpgradeBtn = new TextButtonExt("Upgrade", "UpgradeButton", !Utils.IsPremiumAccountType(accountType), true, UpgradeBtn_Clicked).ProvideValue(null);
             HeaderRow.Children.Add(UpgradeBtn);
 
-            SaveBtn = new TextButtonExt("SAVE", "HeaderButton", true, true, SaveBtn_Clicked).ProvideValue(null) as Label;
+            SaveBtn = new TextButtonExt("SAVE", "HeaderButton", true, true, SaveBtn_Clicked).ProvideValue(null);
             ActionButtonGroup.Children.Add(SaveBtn);
 
             // Required

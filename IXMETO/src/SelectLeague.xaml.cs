@@ -101,7 +101,7 @@ namespace IXMETO
             SetHeader();
 
             // hook for Appearing event, to set navigation context post construction
-            this.Appearing += new EventHandler(OnAppearing);
+            this.Appearing += OnAppearing;
         }
 
         /// <summary>
@@ -119,8 +119,7 @@ namespace IXMETO
         {
             // Singular for exactly 1, plural otherwise, including 0 ("0 leagues").
             string leagueCount = activeSportCount == 1 ? "1 league" : $"{activeSportCount} leagues";
-            string sportCount = Settings.SportCountLabel.Replace("{sport_count}", leagueCount);
-            Header.Text = sportCount;
+            Header.Text = Settings.SportCountLabel.Replace("{sport_count}", leagueCount);
         }
 
         public void OnSportSelected(object sender, EventArgs e)

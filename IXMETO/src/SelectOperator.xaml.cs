@@ -55,10 +55,10 @@ namespace IXMETO
             dk.TextColor = OperatorColor("DraftKings");
             fd.TextColor = OperatorColor("FanDuel");
 
-            // ProvideValue builds the actual view, and the cast assumes it returns a View. Adding
-            // order sets the on-screen order, DraftKings first.
-            OperatorList.Children.Add((View) dk.ProvideValue(null));
-            OperatorList.Children.Add((View) fd.ProvideValue(null));
+            // ProvideValue builds the actual view. Adding order sets the on-screen order,
+            // DraftKings first.
+            OperatorList.Children.Add(dk.ProvideValue(null));
+            OperatorList.Children.Add(fd.ProvideValue(null));
 
             Appearing += SelectOperator_Appearing;
         }

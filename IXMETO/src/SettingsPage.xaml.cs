@@ -31,7 +31,7 @@ namespace IXMETO
             settingsPageViewModel.SelectTopCount = AppSettings.SelectTopCount;
             settingsPageViewModel.SelectRandomCount = AppSettings.SelectRandomCount;
 
-            ActionButtonGroup.Children.Add((View)new TextButtonExt("SAVE", "HeaderButton", true, true, new EventHandler(SaveBtn_Clicked)).ProvideValue(null));
+            ActionButtonGroup.Children.Add(new TextButtonExt("SAVE", "HeaderButton", true, true, SaveBtn_Clicked).ProvideValue(null));
 
             this.Appearing += this.OnAppearing;
         }

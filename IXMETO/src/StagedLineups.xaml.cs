@@ -125,7 +125,7 @@ namespace IXMETO
             UpdateStatusMsg();
 
             // Display Lineup Header
-            SortHeader.Children.Add(new LineupSortHeaderExt(stagedLineupsModel.LineupList, stagedLineupsModel.HasActiveSubscription, SortChanged).ProvideValue(null) as View);
+            SortHeader.Children.Add(new LineupSortHeaderExt(stagedLineupsModel.LineupList, stagedLineupsModel.HasActiveSubscription, SortChanged).ProvideValue(null));
 
             LayoutChanged += OnLayoutChanged;
             Disappearing += OnDisappearing;

@@ -58,9 +58,9 @@ namespace IXMETO
             {
                 if(!string.IsNullOrEmpty(TextColor))
                 {
-                    textLabel.TextColor = Color.FromRgb(Convert.ToInt32(int.Parse(TextColor.Substring(1, 2), NumberStyles.HexNumber)),
-                       Convert.ToInt32(int.Parse(TextColor.Substring(3, 2), NumberStyles.HexNumber)),
-                       Convert.ToInt32(int.Parse(TextColor.Substring(5, 2), NumberStyles.HexNumber)));
+                    textLabel.TextColor = Color.FromRgb(int.Parse(TextColor.Substring(1, 2), NumberStyles.HexNumber),
+                       int.Parse(TextColor.Substring(3, 2), NumberStyles.HexNumber),
+                       int.Parse(TextColor.Substring(5, 2), NumberStyles.HexNumber));
                 }
                 var tapped = new TapGestureRecognizer();
                 tapped.Tapped += (s, e) =>
