@@ -25,20 +25,20 @@ namespace IXMETO
 					List<Player> pFLEXs = Utils.GetAutoFillPlayerList( selFLEXs, allFLEXs, 2, hasActiveSubscription, isFeedAvailable, maxPlayerCount );
 					// Every loop also tests cancelOptimization, so a cancel ends the search before
 					// the next lineup is built.
-					for ( int x1 = 0; x1 < p1s.Count && !cancelOptimization; x1++ )
+					for ( int p1i = 0; p1i < p1s.Count && !cancelOptimization; p1i++ )
 					{
 						for (int p2i = 0; p2i < p2s.Count && !cancelOptimization; p2i++)
 						{
-							for (int x3 = 0; x3 < p3s.Count && !cancelOptimization; x3++)
+							for (int p3i = 0; p3i < p3s.Count && !cancelOptimization; p3i++)
 							{
-								for ( int xf1 = 0; xf1 < pFLEXs.Count && !cancelOptimization; xf1++ ) 
+								for ( int f1i = 0; f1i < pFLEXs.Count && !cancelOptimization; f1i++ ) 
 								{
-									// Starting at xf1 + 1 picks each unordered flex pair once and
+									// Starting at f1i + 1 picks each unordered flex pair once and
 									// never the same list entry twice. Eight flex players give 8 *
 									// 7 / 2 = 28 pairs.
-									for ( int xf2 = xf1 + 1; xf2 < pFLEXs.Count && !cancelOptimization; xf2++ ) 
+									for ( int f2i = f1i + 1; f2i < pFLEXs.Count && !cancelOptimization; f2i++ ) 
 									{
-										Lineup lineup = new Lineup ( new [] { p1s[x1], p2s[p2i], p3s[x3], pFLEXs[xf1], pFLEXs[xf2] } );
+										Lineup lineup = new Lineup ( new [] { p1s[p1i], p2s[p2i], p3s[p3i], pFLEXs[f1i], pFLEXs[f2i] } );
 										AnalyzeLineupResult result = Utils.AnalyzeLineup ( this, fantasyOperator, gameStyle, lineupPositions, ignoreLineupPositions, requiredPlayerCount, somePlayerCount, lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization, hasActiveSubscription, isFeedAvailable );
 										// statusCounter counts every lineup sent to analysis,
 										// including rejected ones, and ThrottleTaskStatus receives

@@ -30,7 +30,7 @@ namespace IXMETO
             // Running count of lineups analyzed, passed to ThrottleTaskStatus as the progress
             // figure. It only counts lineups that reach AnalyzeLineup, so lineups pruned on budget
             // are never counted.
-            int ii = 0;
+            int numLineupsAnalyzed = 0;
             if (fantasyOperator.Equals("DraftKings"))
             {
                 // "S" selects single-game contests; any other value falls through to the
@@ -69,7 +69,7 @@ namespace IXMETO
                                         // lineupBlocks and currentLineupBlockCount are read again
                                         // on each call, so the reported total reflects blocks
                                         // added by earlier AnalyzeLineup calls.
-                                        ThrottleTaskStatus(analyzeLineupResult, ++ii, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                        ThrottleTaskStatus(analyzeLineupResult, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                     }
                                 }
                             }
@@ -117,7 +117,7 @@ namespace IXMETO
                                                     Lineup lineup = new Lineup(new Player[] { eP1s[i1], eP2s[i2], eP3s[i3], eP4s[i4], eP5s[i5], eP6s[i6], eP7s[i7] });
                                                     AnalyzeLineupResult analyzeLineupResult = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle, lineupPositions, ignoreLineupPositions, requiredPlayerCount, somePlayerCount,
                                                         lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization,hasActiveSubscription,isFeedAvailable);
-                                                    ThrottleTaskStatus(analyzeLineupResult, ++ii, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                                    ThrottleTaskStatus(analyzeLineupResult, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                                 }
                                             }
                                         }
@@ -157,7 +157,7 @@ namespace IXMETO
                                                 Lineup lineup = new Lineup(new Player[] { eP1s[i1], eFlexes[i2], eFlexes[i3], eFlexes[i4], eFlexes[i5], eFlexes[i6] });
                                                 AnalyzeLineupResult analyzeLineupResult = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle, lineupPositions, ignoreLineupPositions, requiredPlayerCount, somePlayerCount,
                                                     lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization,hasActiveSubscription,isFeedAvailable);
-                                                ThrottleTaskStatus(analyzeLineupResult, ++ii, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                                ThrottleTaskStatus(analyzeLineupResult, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                             }
                                         }
                                     }
@@ -186,7 +186,7 @@ namespace IXMETO
                                         Lineup lineup = new Lineup(new Player[] { eP1s[i1], eP1s[i2], eFlexes[i3], eFlexes[i4] });
                                         AnalyzeLineupResult analyzeLineupResult = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle, lineupPositions, ignoreLineupPositions, requiredPlayerCount, somePlayerCount,
                                         lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization,hasActiveSubscription,isFeedAvailable);
-                                        ThrottleTaskStatus(analyzeLineupResult, ++ii, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                        ThrottleTaskStatus(analyzeLineupResult, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                     }
                                 }
                             }
@@ -223,7 +223,7 @@ namespace IXMETO
                                             Lineup lineup = new Lineup(new Player[] { eP1s[i1], eFlexes[i2], eFlexes[i3], eFlexes[i4], eFlexes[i5], eP7s[i6] });
                                             AnalyzeLineupResult analyzeLineupResult = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle, lineupPositions, ignoreLineupPositions, requiredPlayerCount, somePlayerCount,
                                                     lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization,hasActiveSubscription,isFeedAvailable);
-                                            ThrottleTaskStatus(analyzeLineupResult, ++ii, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                            ThrottleTaskStatus(analyzeLineupResult, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                         }
                                     }
                                 }
@@ -264,7 +264,7 @@ namespace IXMETO
                                             Lineup lineup = new Lineup(new Player[] { eP1s[i1], eP2s[i2], eFlexes[i3], eFlexes[i4], eFlexes[i5] });
                                             AnalyzeLineupResult analyzeLineupResult = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle, lineupPositions, ignoreLineupPositions, requiredPlayerCount, somePlayerCount,
                                                 lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization,hasActiveSubscription,isFeedAvailable);
-                                            ThrottleTaskStatus(analyzeLineupResult, ++ii, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                            ThrottleTaskStatus(analyzeLineupResult, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                         }
                                     }
                                 }
@@ -308,7 +308,7 @@ namespace IXMETO
                                                     Lineup lineup = new Lineup(new Player[] { eP1s[i1], eP2s[i2], eP3s[i3], eP4s[i4], eP5s[i5], eP6s[i6], eP7s[i7] });
                                                     AnalyzeLineupResult analyzeLineupResult = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle, lineupPositions, ignoreLineupPositions, requiredPlayerCount, somePlayerCount,
                                                         lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization,hasActiveSubscription,isFeedAvailable);
-                                                    ThrottleTaskStatus(analyzeLineupResult, ++ii, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                                    ThrottleTaskStatus(analyzeLineupResult, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                                 }
                                             }
                                         }
@@ -344,7 +344,7 @@ namespace IXMETO
                                                 Lineup lineup = new Lineup(new Player[] { eP1s[i1], eFlexes[i2], eFlexes[i3], eFlexes[i4], eFlexes[i5], eP7s[i6] });
                                                 AnalyzeLineupResult analyzeLineupResult = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle, lineupPositions, ignoreLineupPositions, requiredPlayerCount, somePlayerCount,
                                                     lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization,hasActiveSubscription,isFeedAvailable);
-                                                ThrottleTaskStatus(analyzeLineupResult, ++ii, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                                ThrottleTaskStatus(analyzeLineupResult, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                             }
                                         }
                                     }
@@ -384,7 +384,7 @@ namespace IXMETO
                                                 Lineup lineup = new Lineup(new Player[] { eP1s[i1], eFlexes[i2], eFlexes[i3], eFlexes[i4], eFlexes[i5], eFlexes[i6], eP7s[i7] });
                                                 AnalyzeLineupResult analyzeLineupResult = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle, lineupPositions, ignoreLineupPositions, requiredPlayerCount, somePlayerCount,
                                                     lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization,hasActiveSubscription,isFeedAvailable);
-                                                ThrottleTaskStatus(analyzeLineupResult, ++ii, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                                ThrottleTaskStatus(analyzeLineupResult, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                             }
                                         }
                                     }

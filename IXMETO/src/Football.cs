@@ -21,7 +21,7 @@ namespace IXMETO
         {
             // Counts the lineups built so far; it is pre-incremented before each progress report,
             // so the first report sees 1.
-            int threadCount = 0;
+            int numLineupsAnalyzed = 0;
             // Operator names are compared with String.Equals, which is case-sensitive, so any
             // other spelling or value builds no lineups at all.
             if (fantasyOperator.Equals("DraftKings"))
@@ -31,12 +31,12 @@ namespace IXMETO
                 if (gameStyle.Equals("S"))
                 {
                     //                                                 min for: QB=1     FLEX=5
-                    List<Player> QBs1 = Utils.GetAutoFillPlayerList(selP1s, allP1s, 1, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
+                    List<Player> QBs = Utils.GetAutoFillPlayerList(selP1s, allP1s, 1, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
                     List<Player> FLEXs = Utils.GetAutoFillPlayerList(selFLEXs, allFLEXs, 5, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
 
                     // Every loop also tests cancelOptimization, so a cancel stops the enumeration
                     // at the next iteration of any level.
-                    for (int i = 0; i < QBs1.Count && !cancelOptimization; i++)
+                    for (int i = 0; i < QBs.Count && !cancelOptimization; i++)
                     {
                         for (int s = 0; s < FLEXs.Count && !cancelOptimization; s++)
                         {
@@ -52,13 +52,13 @@ namespace IXMETO
                                     // loops, so it cuts off the combinations built on an
                                     // over-budget partial lineup, and a cheaper FLEX candidate is
                                     // still tried after an expensive one.
-                                    for (int ssss = sss + 1; (ssss < FLEXs.Count) && (Lineup.UnderBudget(budget, new Player[] { QBs1[i], FLEXs[s], FLEXs[ss], FLEXs[sss] })) && !cancelOptimization; ssss++)
+                                    for (int ssss = sss + 1; (ssss < FLEXs.Count) && (Lineup.UnderBudget(budget, new Player[] { QBs[i], FLEXs[s], FLEXs[ss], FLEXs[sss] })) && !cancelOptimization; ssss++)
                                     {
                                         // Single-game DraftKings lineups have six players: one
                                         // from the first list and five distinct FLEX entries.
-                                        for (int sssss = ssss + 1; sssss < FLEXs.Count && (Lineup.UnderBudget(budget, new Player[] { QBs1[i], FLEXs[s], FLEXs[ss], FLEXs[sss], FLEXs[ssss] })) && !cancelOptimization; sssss++)
+                                        for (int sssss = ssss + 1; sssss < FLEXs.Count && (Lineup.UnderBudget(budget, new Player[] { QBs[i], FLEXs[s], FLEXs[ss], FLEXs[sss], FLEXs[ssss] })) && !cancelOptimization; sssss++)
                                         {
-                                            Lineup lineup = new Lineup(new Player[] { QBs1[i], FLEXs[s], FLEXs[ss], FLEXs[sss], FLEXs[ssss], FLEXs[sssss] });
+                                            Lineup lineup = new Lineup(new Player[] { QBs[i], FLEXs[s], FLEXs[ss], FLEXs[sss], FLEXs[ssss], FLEXs[sssss] });
 
                                             // cancelOptimization is passed by value, so the
                                             // analyzer sees the flag as it was when this lineup
@@ -67,7 +67,7 @@ namespace IXMETO
                                             // The total block size is recalculated for every
                                             // lineup so each progress report reflects blocks added
                                             // by earlier analyses.
-                                            ThrottleTaskStatus(result, ++threadCount, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                            ThrottleTaskStatus(result, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                         }
                                     }
                                 }
@@ -77,7 +77,7 @@ namespace IXMETO
                 }
                 else if (league.Equals("NFL"))
                 {
-                    List<Player> planQBs = Utils.GetAutoFillPlayerList(selP1s, allP1s, 1, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
+                    List<Player> QBs = Utils.GetAutoFillPlayerList(selP1s, allP1s, 1, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
                     List<Player> RBs = Utils.GetAutoFillPlayerList(selP2s, allP2s, 2, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
                     List<Player> WRs = Utils.GetAutoFillPlayerList(selP3s, allP3s, 3, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
                     List<Player> TEs = Utils.GetAutoFillPlayerList(selP4s, allP4s, 1, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
@@ -85,8 +85,7 @@ namespace IXMETO
                     List<Player> DSTs = Utils.GetAutoFillPlayerList(selP5s, allP5s, 1, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
 
 
-                    // p5Index walks the QB list, not the fifth position list.
-                    for (int p5Index = 0; p5Index < planQBs.Count && !cancelOptimization; p5Index++)
+                    for (int q = 0; q < QBs.Count && !cancelOptimization; q++)
                     {
 
                         // RB indices i < ii pick two distinct RBs with no repeated pair.
@@ -99,25 +98,25 @@ namespace IXMETO
                                     // A budget condition in a for-loop header ends the whole loop
                                     // at the first failing candidate rather than skipping just
                                     // that candidate.
-                                    for (int tt = t + 1; (tt < WRs.Count) && (Lineup.UnderBudget(budget, new Player[] { planQBs[p5Index], RBs[i], RBs[ii], WRs[t] })) && !cancelOptimization; tt++)
+                                    for (int tt = t + 1; (tt < WRs.Count) && (Lineup.UnderBudget(budget, new Player[] { QBs[q], RBs[i], RBs[ii], WRs[t] })) && !cancelOptimization; tt++)
                                     {
-                                        for (int ttt = tt + 1; (ttt < WRs.Count) && (Lineup.UnderBudget(budget, new Player[] { planQBs[p5Index], RBs[i], RBs[ii], WRs[t], WRs[tt] })) && !cancelOptimization; ttt++)
+                                        for (int ttt = tt + 1; (ttt < WRs.Count) && (Lineup.UnderBudget(budget, new Player[] { QBs[q], RBs[i], RBs[ii], WRs[t], WRs[tt] })) && !cancelOptimization; ttt++)
                                         {
-                                            for (int d = 0; (d < TEs.Count) && (Lineup.UnderBudget(budget, new Player[] { planQBs[p5Index], RBs[i], RBs[ii], WRs[t], WRs[tt], WRs[ttt] })) && !cancelOptimization; d++)
+                                            for (int d = 0; (d < TEs.Count) && (Lineup.UnderBudget(budget, new Player[] { QBs[q], RBs[i], RBs[ii], WRs[t], WRs[tt], WRs[ttt] })) && !cancelOptimization; d++)
                                             {
                                                 // The FLEX index starts at 0 and does not follow the
                                                 // RB, WR or TE indices, so a FLEX pick is not kept
                                                 // from matching a player already chosen.
-                                                for (int ddd = 0; (ddd < FLEXs.Count) && (Lineup.UnderBudget(budget, new Player[] { planQBs[p5Index], RBs[i], RBs[ii], WRs[t], WRs[tt], WRs[ttt], TEs[d] })) && !cancelOptimization; ddd++)
+                                                for (int dd = 0; (dd < FLEXs.Count) && (Lineup.UnderBudget(budget, new Player[] { QBs[q], RBs[i], RBs[ii], WRs[t], WRs[tt], WRs[ttt], TEs[d] })) && !cancelOptimization; dd++)
                                                 {
-                                                    for (int ddddd = 0; ddddd < DSTs.Count && !cancelOptimization; ddddd++)
+                                                    for (int ddd = 0; ddd < DSTs.Count && !cancelOptimization; ddd++)
                                                     {
                                                         // NFL lineups have nine players: QB, two RBs, three
                                                         // WRs, TE, FLEX and DST, in that order.
-                                                        Lineup lineup = new Lineup(new Player[] { planQBs[p5Index], RBs[i], RBs[ii], WRs[t], WRs[tt], WRs[ttt], TEs[d], FLEXs[ddd], DSTs[ddddd] });
+                                                        Lineup lineup = new Lineup(new Player[] { QBs[q], RBs[i], RBs[ii], WRs[t], WRs[tt], WRs[ttt], TEs[d], FLEXs[dd], DSTs[ddd] });
 
                                                         AnalyzeLineupResult result = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle,  lineupPositions,  ignoreLineupPositions, requiredPlayerCount, somePlayerCount, lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization, hasActiveSubscription, isFeedAvailable);
-                                                        ThrottleTaskStatus(result, ++threadCount, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                                        ThrottleTaskStatus(result, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                                     }
                                                 }
                                             }
@@ -161,7 +160,7 @@ namespace IXMETO
                                                 Lineup lineup = new Lineup(new Player[] { QBs[i], RBs[r], WRs[w], WRs[ww], FLEXs[f], FLEXs[ff], DSTs[d] });
 
                                                 AnalyzeLineupResult result = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle,  lineupPositions,  ignoreLineupPositions, requiredPlayerCount, somePlayerCount, lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization, hasActiveSubscription, isFeedAvailable);
-                                                ThrottleTaskStatus(result, ++threadCount, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                                ThrottleTaskStatus(result, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                             }
 
                                         }
@@ -204,7 +203,7 @@ namespace IXMETO
                                                     Lineup lineup = new Lineup(new Player[] { QBs[i], RBs[r], RBs[rr], WRs[w], WRs[ww], WRs[www], FLEXs[f], DSTs[d] });
 
                                                     AnalyzeLineupResult result = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle,  lineupPositions,  ignoreLineupPositions, requiredPlayerCount, somePlayerCount, lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization, hasActiveSubscription, isFeedAvailable);
-                                                    ThrottleTaskStatus(result, ++threadCount, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                                    ThrottleTaskStatus(result, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                                 }
 
                                             }
@@ -222,10 +221,10 @@ namespace IXMETO
                 // and four distinct FLEX entries.
                 if (gameStyle.Equals("S"))
                 {
-                    List<Player> planQBs = Utils.GetAutoFillPlayerList(selP1s, allP1s, 1, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
+                    List<Player> QBs = Utils.GetAutoFillPlayerList(selP1s, allP1s, 1, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
                     List<Player> FLEXs = Utils.GetAutoFillPlayerList(selFLEXs, allFLEXs, 4, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
 
-                    for (int i = 0; i < planQBs.Count && !cancelOptimization; i++)
+                    for (int i = 0; i < QBs.Count && !cancelOptimization; i++)
                     {
                         for (int s = 0; s < FLEXs.Count && !cancelOptimization; s++)
                         {
@@ -237,10 +236,10 @@ namespace IXMETO
                                     // the full lineup's cost is judged during analysis.
                                     for (int ssss = sss + 1; ssss < FLEXs.Count && !cancelOptimization; ssss++)
                                     {
-                                        Lineup lineup = new Lineup(new Player[] { planQBs[i], FLEXs[s], FLEXs[ss], FLEXs[sss], FLEXs[ssss] });
+                                        Lineup lineup = new Lineup(new Player[] { QBs[i], FLEXs[s], FLEXs[ss], FLEXs[sss], FLEXs[ssss] });
 
                                         AnalyzeLineupResult result = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle,  lineupPositions,  ignoreLineupPositions, requiredPlayerCount, somePlayerCount, lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization, hasActiveSubscription, isFeedAvailable);
-                                        ThrottleTaskStatus(result, ++threadCount, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                        ThrottleTaskStatus(result, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                     }
                                 }
                             }
@@ -249,7 +248,7 @@ namespace IXMETO
                 }
                 else if (league.Equals("NFL"))
                 {
-                    List<Player> planQBs = Utils.GetAutoFillPlayerList(selP1s, allP1s, 1, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
+                    List<Player> QBs = Utils.GetAutoFillPlayerList(selP1s, allP1s, 1, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
                     List<Player> RBs = Utils.GetAutoFillPlayerList(selP2s, allP2s, 2, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
                     List<Player> WRs = Utils.GetAutoFillPlayerList(selP3s, allP3s, 3, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
                     List<Player> TEs = Utils.GetAutoFillPlayerList(selP4s, allP4s, 1, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
@@ -257,7 +256,7 @@ namespace IXMETO
                     List<Player> DSTs = Utils.GetAutoFillPlayerList(selP5s, allP5s, 1, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
 
 
-                    for (int q = 0; q < planQBs.Count && !cancelOptimization; q++)
+                    for (int q = 0; q < QBs.Count && !cancelOptimization; q++)
                     {
                         for (int i = 0; i < RBs.Count && !cancelOptimization; i++)
                         {
@@ -268,20 +267,20 @@ namespace IXMETO
                                     // Each deeper loop re-checks the budget with one more player,
                                     // so over-budget branches are cut before the innermost loop
                                     // builds a Lineup.
-                                    for (int tt = t + 1; (tt < WRs.Count) && (Lineup.UnderBudget(budget, new Player[] { planQBs[q], RBs[i], RBs[ii], WRs[t] })) && !cancelOptimization; tt++)
+                                    for (int tt = t + 1; (tt < WRs.Count) && (Lineup.UnderBudget(budget, new Player[] { QBs[q], RBs[i], RBs[ii], WRs[t] })) && !cancelOptimization; tt++)
                                     {
-                                        for (int ttt = tt + 1; (ttt < WRs.Count) && (Lineup.UnderBudget(budget, new Player[] { planQBs[q], RBs[i], RBs[ii], WRs[t], WRs[tt] })) && !cancelOptimization; ttt++)
+                                        for (int ttt = tt + 1; (ttt < WRs.Count) && (Lineup.UnderBudget(budget, new Player[] { QBs[q], RBs[i], RBs[ii], WRs[t], WRs[tt] })) && !cancelOptimization; ttt++)
                                         {
-                                            for (int d = 0; (d < TEs.Count) && (Lineup.UnderBudget(budget, new Player[] { planQBs[q], RBs[i], RBs[ii], WRs[t], WRs[tt], WRs[ttt] })) && !cancelOptimization; d++)
+                                            for (int d = 0; (d < TEs.Count) && (Lineup.UnderBudget(budget, new Player[] { QBs[q], RBs[i], RBs[ii], WRs[t], WRs[tt], WRs[ttt] })) && !cancelOptimization; d++)
                                             {
-                                                for (int dd = 0; (dd < FLEXs.Count) && (Lineup.UnderBudget(budget, new Player[] { planQBs[q], RBs[i], RBs[ii], WRs[t], WRs[tt], WRs[ttt], TEs[d] })) && !cancelOptimization; dd++)
+                                                for (int dd = 0; (dd < FLEXs.Count) && (Lineup.UnderBudget(budget, new Player[] { QBs[q], RBs[i], RBs[ii], WRs[t], WRs[tt], WRs[ttt], TEs[d] })) && !cancelOptimization; dd++)
                                                 {
                                                     for (int ddd = 0; ddd < DSTs.Count && !cancelOptimization; ddd++)
                                                     {
-                                                        Lineup lineup = new Lineup(new Player[] { planQBs[q], RBs[i], RBs[ii], WRs[t], WRs[tt], WRs[ttt], TEs[d], FLEXs[dd], DSTs[ddd] });
+                                                        Lineup lineup = new Lineup(new Player[] { QBs[q], RBs[i], RBs[ii], WRs[t], WRs[tt], WRs[ttt], TEs[d], FLEXs[dd], DSTs[ddd] });
 
                                                         AnalyzeLineupResult result = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle,  lineupPositions,  ignoreLineupPositions, requiredPlayerCount, somePlayerCount, lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization, hasActiveSubscription, isFeedAvailable);
-                                                        ThrottleTaskStatus(result, ++threadCount, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                                        ThrottleTaskStatus(result, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                                     }
                                                 }
                                             }
@@ -317,7 +316,7 @@ namespace IXMETO
                                                 Lineup lineup = new Lineup(new Player[] { QBs[i], RBs[r], RBs[rr], WRs[w], WRs[ww], WRs[www], FLEXs[d] });
 
                                                 AnalyzeLineupResult result = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle,  lineupPositions,  ignoreLineupPositions, requiredPlayerCount, somePlayerCount, lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization, hasActiveSubscription, isFeedAvailable);
-                                                ThrottleTaskStatus(result, ++threadCount, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                                ThrottleTaskStatus(result, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                             }
                                         }
                                     }

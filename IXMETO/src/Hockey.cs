@@ -17,7 +17,7 @@ namespace IXMETO
         /// </summary>
         public override void LeagueLineupGenerator(string fantasyOperator, string league, string gameStyle, int budget, string lineupPositions, int requiredPlayerCount, int somePlayerCount, Action<TaskStatus, AnalyzeLineupResult, int, int> OnTaskStatus)
         {
-            int id = 0;
+            int numLineupsAnalyzed = 0;
 
             // Operator names are compared by exact, case-sensitive match; any other operator
             // generates nothing.
@@ -53,9 +53,9 @@ namespace IXMETO
                                         // cancelOptimization is passed by value, so the analysis
                                         // sees the flag as it was when called.
                                         AnalyzeLineupResult alr = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle, lineupPositions, ignoreLineupPositions, requiredPlayerCount, somePlayerCount, lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization, hasActiveSubscription, isFeedAvailable);
-                                        // id is pre-incremented, so the first reported lineup is 1
+                                        // numLineupsAnalyzed is pre-incremented, so the first reported lineup is 1
                                         // and the count equals lineups tried.
-                                        ThrottleTaskStatus(alr, ++id, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                        ThrottleTaskStatus(alr, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                     }
                                 }
                             }
@@ -74,24 +74,24 @@ namespace IXMETO
                     {
                         // The second multiplier pick starts after the first, so each unordered
                         // pair of these players is tried once, never the same player twice.
-                        for (int f1 = cmvpctr + 1; f1 < cmvps.Count && !cancelOptimization; f1++)
+                        for (int cmvpctr2 = cmvpctr + 1; cmvpctr2 < cmvps.Count && !cancelOptimization; cmvpctr2++)
                         {
-                            for (int f2 = 0; f2 < forwards.Count && !cancelOptimization; f2++)
+                            for (int f1 = 0; f1 < forwards.Count && !cancelOptimization; f1++)
                             {
-                                for (int f3 = f2 + 1; f3 < forwards.Count && !cancelOptimization; f3++)
+                                for (int f2 = f1 + 1; f2 < forwards.Count && !cancelOptimization; f2++)
                                 {
                                     // Budget pruning starts here: once the captain pair and first
-                                    // two forwards exceed the budget, every later f4 is skipped.
+                                    // two forwards exceed the budget, every later f3 is skipped.
                                     // This presumes later players in the list cost no less than
                                     // earlier ones; otherwise cheaper later candidates are cut
                                     // too.
-                                    for (int f4 = f3 + 1; f4 < forwards.Count && (Lineup.UnderBudget(budget, new Player[] { cmvps[cmvpctr], cmvps[f1], forwards[f2], forwards[f3] })) && !cancelOptimization; f4++)
+                                    for (int f3 = f2 + 1; f3 < forwards.Count && (Lineup.UnderBudget(budget, new Player[] { cmvps[cmvpctr], cmvps[cmvpctr2], forwards[f1], forwards[f2] })) && !cancelOptimization; f3++)
                                     {
-                                        for (int f5 = f4 + 1; f5 < forwards.Count && (Lineup.UnderBudget(budget, new Player[] { cmvps[cmvpctr], cmvps[f1], forwards[f2], forwards[f3], forwards[f4] })) && !cancelOptimization; f5++)
+                                        for (int f4 = f3 + 1; f4 < forwards.Count && (Lineup.UnderBudget(budget, new Player[] { cmvps[cmvpctr], cmvps[cmvpctr2], forwards[f1], forwards[f2], forwards[f3] })) && !cancelOptimization; f4++)
                                         {
-                                            for (int d1 = 0; d1 < defenders.Count && (Lineup.UnderBudget(budget, new Player[] { cmvps[cmvpctr], cmvps[f1], forwards[f2], forwards[f3], forwards[f4], forwards[f5] })) && !cancelOptimization; d1++)
+                                            for (int d1 = 0; d1 < defenders.Count && (Lineup.UnderBudget(budget, new Player[] { cmvps[cmvpctr], cmvps[cmvpctr2], forwards[f1], forwards[f2], forwards[f3], forwards[f4] })) && !cancelOptimization; d1++)
                                             {
-                                                for (int d2 = d1 + 1; d2 < defenders.Count && (Lineup.UnderBudget(budget, new Player[] { cmvps[cmvpctr], cmvps[f1], forwards[f2], forwards[f3], forwards[f4], forwards[f5], defenders[d1] })) && !cancelOptimization; d2++)
+                                                for (int d2 = d1 + 1; d2 < defenders.Count && (Lineup.UnderBudget(budget, new Player[] { cmvps[cmvpctr], cmvps[cmvpctr2], forwards[f1], forwards[f2], forwards[f3], forwards[f4], defenders[d1] })) && !cancelOptimization; d2++)
                                                 {
                                                     // The goalie loop has no budget check, so each full
                                                     // lineup is left to AnalyzeLineup to reject when
@@ -100,17 +100,17 @@ namespace IXMETO
                                                     {
                                                         Lineup lineup = new Lineup(new Player[] {
                                                     cmvps[cmvpctr],
-                                                    cmvps[f1],
+                                                    cmvps[cmvpctr2],
+                                                    forwards[f1],
                                                     forwards[f2],
                                                     forwards[f3],
                                                     forwards[f4],
-                                                    forwards[f5],
                                                     defenders[d1],
                                                     defenders[d2],
                                                     goalies[g]});
 
                                                         AnalyzeLineupResult alr = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle, lineupPositions, ignoreLineupPositions, requiredPlayerCount, somePlayerCount, lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization, hasActiveSubscription, isFeedAvailable);
-                                                        ThrottleTaskStatus(alr, ++id, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                                        ThrottleTaskStatus(alr, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                                     }
                                                 }
                                             }
@@ -151,7 +151,7 @@ namespace IXMETO
                                         allPlayers[k4],
                                         allPlayers[k5] });
                                             AnalyzeLineupResult alr = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle, lineupPositions, ignoreLineupPositions, requiredPlayerCount, somePlayerCount, lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization, hasActiveSubscription, isFeedAvailable);
-                                            ThrottleTaskStatus(alr, ++id, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                            ThrottleTaskStatus(alr, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                         }
                                     }
                                 }
@@ -170,19 +170,19 @@ namespace IXMETO
                     List<Player> flexs = Utils.GetAutoFillPlayerList(selFLEXs, allFLEXs, 1, hasActiveSubscription, isFeedAvailable, maxPlayerCount);
                     for (int cmvpctr = 0; cmvpctr < cmvps.Count && !cancelOptimization; cmvpctr++)
                     {
-                        for (int f1 = cmvpctr + 1; f1 < cmvps.Count && !cancelOptimization; f1++)
+                        for (int cmvpctr2 = cmvpctr + 1; cmvpctr2 < cmvps.Count && !cancelOptimization; cmvpctr2++)
                         {
-                            for (int f2 = 0; f2 < forwards.Count && !cancelOptimization; f2++)
+                            for (int f1 = 0; f1 < forwards.Count && !cancelOptimization; f1++)
                             {
-                                for (int f3 = f2 + 1; f3 < forwards.Count && !cancelOptimization; f3++)
+                                for (int f2 = f1 + 1; f2 < forwards.Count && !cancelOptimization; f2++)
                                 {
-                                    for (int f4 = f3 + 1; f4 < forwards.Count && (Lineup.UnderBudget(budget, new Player[] { cmvps[cmvpctr], cmvps[f1], forwards[f2], forwards[f3] })) && !cancelOptimization; f4++)
+                                    for (int f3 = f2 + 1; f3 < forwards.Count && (Lineup.UnderBudget(budget, new Player[] { cmvps[cmvpctr], cmvps[cmvpctr2], forwards[f1], forwards[f2] })) && !cancelOptimization; f3++)
                                     {
-                                        for (int d1 = 0; d1 < defenders.Count && (Lineup.UnderBudget(budget, new Player[] { cmvps[cmvpctr], cmvps[f1], forwards[f2], forwards[f3], forwards[f4] })) && !cancelOptimization; d1++)
+                                        for (int d1 = 0; d1 < defenders.Count && (Lineup.UnderBudget(budget, new Player[] { cmvps[cmvpctr], cmvps[cmvpctr2], forwards[f1], forwards[f2], forwards[f3] })) && !cancelOptimization; d1++)
                                         {
-                                            for (int d2 = d1 + 1; d2 < defenders.Count && (Lineup.UnderBudget(budget, new Player[] { cmvps[cmvpctr], cmvps[f1], forwards[f2], forwards[f3], forwards[f4], defenders[d1] })) && !cancelOptimization; d2++)
+                                            for (int d2 = d1 + 1; d2 < defenders.Count && (Lineup.UnderBudget(budget, new Player[] { cmvps[cmvpctr], cmvps[cmvpctr2], forwards[f1], forwards[f2], forwards[f3], defenders[d1] })) && !cancelOptimization; d2++)
                                             {
-                                                for (int g = 0; g < goalies.Count && (Lineup.UnderBudget(budget, new Player[] { cmvps[cmvpctr], cmvps[f1], forwards[f2], forwards[f3], forwards[f4], defenders[d1], defenders[d2] })) && !cancelOptimization; g++)
+                                                for (int g = 0; g < goalies.Count && (Lineup.UnderBudget(budget, new Player[] { cmvps[cmvpctr], cmvps[cmvpctr2], forwards[f1], forwards[f2], forwards[f3], defenders[d1], defenders[d2] })) && !cancelOptimization; g++)
                                                 {
                                                     // Flex players come from a separate list, so the
                                                     // same player could also appear in another slot;
@@ -192,16 +192,16 @@ namespace IXMETO
                                                     {
                                                         Lineup lineup = new Lineup(new Player[] {
                                                 cmvps[cmvpctr],
-                                                cmvps[f1],
+                                                cmvps[cmvpctr2],
+                                                forwards[f1],
                                                 forwards[f2],
                                                 forwards[f3],
-                                                forwards[f4],
                                                 defenders[d1],
                                                 defenders[d2],
                                                 goalies[g],
                                                 flexs[f]});
                                                         AnalyzeLineupResult alr = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle, lineupPositions, ignoreLineupPositions, requiredPlayerCount, somePlayerCount, lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization, hasActiveSubscription, isFeedAvailable);
-                                                        ThrottleTaskStatus(alr, ++id, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                                        ThrottleTaskStatus(alr, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                                     }
                                                 }
                                             }

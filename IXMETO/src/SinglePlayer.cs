@@ -16,7 +16,7 @@ namespace IXMETO
         /// </summary>
         public override void LeagueLineupGenerator(string fantasyOperator, string league, string gameStyle, int budget, string lineupPositions, int requiredPlayerCount, int somePlayerCount, Action<TaskStatus, AnalyzeLineupResult, int, int> OnTaskStatus)
         {
-            int id = 0;
+            int numLineupsAnalyzed = 0;
 
             // For example, "P;P;P;P;P" splits into five slots.
             int lineupSlots = lineupPositions.Split(';').Length;
@@ -54,7 +54,7 @@ namespace IXMETO
                                             allPlayers[l],
                                             allPlayers[m] });
                                         AnalyzeLineupResult alr = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle, lineupPositions, ignoreLineupPositions, requiredPlayerCount, somePlayerCount, lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization, hasActiveSubscription, isFeedAvailable);
-                                        ThrottleTaskStatus(alr, ++id, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                        ThrottleTaskStatus(alr, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                     }
                                 }
                             }
@@ -80,7 +80,7 @@ namespace IXMETO
                                 {
                                     Lineup lineup = new Lineup(new Player[] { allPlayers[i], allPlayers[j], allPlayers[k], allPlayers[l], allPlayers[m] });
                                     AnalyzeLineupResult alr = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle, lineupPositions, ignoreLineupPositions, requiredPlayerCount, somePlayerCount, lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization, hasActiveSubscription, isFeedAvailable);
-                                    ThrottleTaskStatus(alr, ++id, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                    ThrottleTaskStatus(alr, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                 }
                             }
                         }
@@ -109,7 +109,7 @@ namespace IXMETO
                                     {
                                         Lineup lineup = new Lineup(new Player[] { allPlayers[i], allPlayers[j], allPlayers[k], allPlayers[l], allPlayers[m], allPlayers[n] });
                                         AnalyzeLineupResult alr = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle, lineupPositions, ignoreLineupPositions, requiredPlayerCount, somePlayerCount, lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization, hasActiveSubscription, isFeedAvailable);
-                                        ThrottleTaskStatus(alr, ++id, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                        ThrottleTaskStatus(alr, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                     }
                                 }
                             }
@@ -141,7 +141,7 @@ namespace IXMETO
                                             {
                                                 Lineup lineup = new Lineup(new Player[] { allPlayers[i], allPlayers[j], allPlayers[k], allPlayers[l], allPlayers[m], allPlayers[n], allPlayers[o], allPlayers[p] });
                                                 AnalyzeLineupResult alr = Utils.AnalyzeLineup(this, fantasyOperator, gameStyle, lineupPositions, ignoreLineupPositions, requiredPlayerCount, somePlayerCount, lineup, budget, minBudget, lineupBlocks, currentLineupBlockCount, maxUniqueLineupPoints, cancelOptimization, hasActiveSubscription, isFeedAvailable);
-                                                ThrottleTaskStatus(alr, ++id, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
+                                                ThrottleTaskStatus(alr, ++numLineupsAnalyzed, Utils.calcTotalLineupBlockSize(lineupBlocks, currentLineupBlockCount), OnTaskStatus);
                                             }
                                         }
                                     }

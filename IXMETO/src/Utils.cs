@@ -561,7 +561,7 @@ namespace IXMETO
 						string[] posArray = theData[playerPositionIndex].Split('/');
 						
 						// iterate across each position that the player could play
-						foreach(string tr2 in posArray)
+						foreach(string playerPosition in posArray)
 						{
 							List<Int32> listIndex = new List<Int32>();
 							
@@ -572,20 +572,20 @@ namespace IXMETO
 							for (int z = 0; z < positions.Length; z++)
 							{
 								// drop the simple position (which is a user aid for the selectivities screen) and convert the lineup position string into an array
-								string[] tr = positions[z].Split('~');
+								string[] slotParts = positions[z].Split('~');
 								// Only the part before '~' is the slot's eligibility; the part
 								// after it is the simple position used for display.
-								string str = tr[0];
+								string slotPositions = slotParts[0];
 
 								// this is the new part for multiple positions
-								if (str.Contains("/"))
+								if (slotPositions.Contains("/"))
 								{
-									string[] includePositions = str.Split('/');
-									foreach (string tr3 in includePositions)
+									string[] includePositions = slotPositions.Split('/');
+									foreach (string includePosition in includePositions)
 									{
 										// A combined slot such as "2B/SS" accepts a player whose
 										// position matches any one of its parts.
-										if (tr3.Equals(tr2))
+										if (includePosition.Equals(playerPosition))
 										{
 											// add the index to the list
 											listIndex.Add(z);
@@ -596,18 +596,18 @@ namespace IXMETO
 								else
 								{
                                     // compare the two strings.  If equal then record the array index so we can look the value up for the player
-                                    if (str.Equals(tr2)) listIndex.Add(z);
+                                    if (slotPositions.Equals(playerPosition)) listIndex.Add(z);
 								}
 							}
 
-							foreach (Int32 tr3 in listIndex)
+							foreach (Int32 slotIndex in listIndex)
 							{
-								if (!idOnce.Contains(tr3))
+								if (!idOnce.Contains(slotIndex))
 								{
 									// The full name comes from the name column if mapped;
 									// otherwise it is built from first and last name.
-									playerLists[tr3].Add(new Player(league, theData[playerIDIndex], (playerNameIndex != -1) ? theData[playerNameIndex] : theData[playerFirstNameIndex] + " " + theData[playerLastNameIndex],
-																	theData[playerIDNameIndex], tr2, theData[playerFPPGIndex], theData[playerSalaryIndex],
+									playerLists[slotIndex].Add(new Player(league, theData[playerIDIndex], (playerNameIndex != -1) ? theData[playerNameIndex] : theData[playerFirstNameIndex] + " " + theData[playerLastNameIndex],
+																	theData[playerIDNameIndex], playerPosition, theData[playerFPPGIndex], theData[playerSalaryIndex],
 																	(theData.Length > playerGameInfoIndex) ? theData[playerGameInfoIndex] : "", 
 																	(theData.Length > playerTeamNameIndex) ? theData[playerTeamNameIndex] : "", 
 																	(playerProjectedPointsIndex != -1 && theData.Length > playerProjectedPointsIndex && !string.IsNullOrEmpty(theData[playerProjectedPointsIndex])) ? theData[playerProjectedPointsIndex] : "0", 
@@ -618,7 +618,7 @@ namespace IXMETO
                                                                     (playerAnalysisIndex != -1 && theData.Length > playerAnalysisIndex) ? theData[playerAnalysisIndex] : "",
 																    (playerNewsLastUpdatedIndex != -1 && theData.Length > playerNewsLastUpdatedIndex) ? theData[playerNewsLastUpdatedIndex] : ""));
 
-									idOnce.Add(tr3);
+									idOnce.Add(slotIndex);
 								}
 							}
 						}										
