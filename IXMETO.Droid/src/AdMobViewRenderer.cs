@@ -36,7 +36,7 @@ namespace IXMETO.Droid
 
             // Only a new ad unit id reaches the native side, as a new banner with its size and an
             // ad request: an AdView takes its id once. Other property changes are ignored.
-            if (e.PropertyName == "AdUnitId")
+            if (e.PropertyName == AdMobView.AdUnitIdProperty.PropertyName)
             {
                 SetNativeControl(CreateAdView());
             }

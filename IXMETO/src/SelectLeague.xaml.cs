@@ -59,7 +59,7 @@ namespace IXMETO
             InitializeComponent();
             this.fantasyOperator = fantasyOperator;
 
-            leagues = Utils.LoadLeagues(fantasyOperator, "Sports.csv");
+            leagues = Utils.LoadLeagues(fantasyOperator, Settings.sports_file);
 
             Utils.InitAd(Utils.GetApp().getAccountType(), Ad, Settings.SelectLeagueAd);
 

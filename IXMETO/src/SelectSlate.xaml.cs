@@ -27,7 +27,7 @@ namespace IXMETO
 
             Utils.InitAd(Utils.GetApp().getAccountType(), Ad, Settings.SelectSlateAd);
 
-            Utils.LoadSlates(fantasyOperator, sport, @"Games.csv", games, regularGameProperties, singleGameProperties);
+            Utils.LoadSlates(fantasyOperator, sport, Settings.games_file, games, regularGameProperties, singleGameProperties);
 
             // Changing IsToggled from its XAML default of true raises Toggled, which also redraws
             // the list and saves the setting.

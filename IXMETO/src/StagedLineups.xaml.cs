@@ -80,7 +80,7 @@ namespace IXMETO
             ActionButtonGroup.Children.Add(ExposureBtn);
             ActionButtonGroup.Children.Add(SaveBtn);
 
-            if (Device.RuntimePlatform.Equals("iOS"))
+            if (Device.RuntimePlatform.Equals(Device.iOS))
             {
                 AllLabel.Margin = new Thickness(-15, 0, 0, 0);
                 TopLabel.Margin = new Thickness(-15, 0, 0, 0);
@@ -235,7 +235,7 @@ namespace IXMETO
             string savedFile = Utils.SaveLineups(iSport, lineupList, lineupFile, lineupPositionsTitle, lineupPositions);
 
             string explorerPath;
-            if (Device.RuntimePlatform.Equals("iOS"))
+            if (Device.RuntimePlatform.Equals(Device.iOS))
                 explorerPath = "On My Phone -> IXMETO -> " + fantasyOperator + " -> " + sport + " -> " + savedFile;
             else // Is the Android environment.
                 explorerPath = "Internal Storage -> Download -> IXMETO -> " + fantasyOperator + " -> " + sport + " -> " + savedFile;

@@ -61,7 +61,7 @@ namespace IXMETO
 
 		public static void DownloadSportsFile(string fantasyOperator, Action<string> OnDownloadComplete)
 		{
-            String remoteResource = System.IO.Path.Combine(fantasyOperator, "Sports.csv");
+            String remoteResource = System.IO.Path.Combine(fantasyOperator, Settings.sports_file);
             String localFileName = Path.Combine(GetDataFolder(false), remoteResource);
 
 			FileDownloader.DownloadFileAsyc(Path.Combine(GetIXMETO_URL(), remoteResource), localFileName,
@@ -199,7 +199,7 @@ namespace IXMETO
 		// GAMES ///////////////////////////////////////////////////////
         public static void DownloadGamesFile(string fantasyOperator, string league, Action<string> OnDownloadComplete)
         {
-			String remoteResource = Path.Combine(fantasyOperator, league, "Games.csv");
+			String remoteResource = Path.Combine(fantasyOperator, league, Settings.games_file);
             String localFileName = Path.Combine(GetDataFolder(false), remoteResource);
 
 			FileDownloader.DownloadFileAsyc(GetIXMETO_URL() + "/" + remoteResource, localFileName,
