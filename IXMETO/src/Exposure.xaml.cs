@@ -20,7 +20,7 @@ namespace IXMETO
         ExposureViewModel exposureViewModel;
         private List<bool> AllLineupPos;
         private Action<List<bool>> callback;
-        Label SaveBtnVisible;
+        Label SaveBtn;
 
         public Exposure(string fantasyOperator, string league, Slate slate, Dictionary<string, string> gameProperties, List<Lineup> lineupList, Action<List<bool>> callback)
         {
@@ -40,8 +40,8 @@ namespace IXMETO
             this.iSport = app.getSport(fantasyOperator, league);
             Utils.InitAd(accountType, Ad, Settings.ExposureAd);
 
-            SaveBtnVisible = new TextButtonExt("SAVE", "HeaderButton", true, true, new EventHandler(SaveBtn_Clicked)).ProvideValue(null);
-            ActionButtonGroup.Children.Add(SaveBtnVisible);
+            SaveBtn = new TextButtonExt("SAVE", "HeaderButton", true, true, SaveBtn_Clicked).ProvideValue(null);
+            ActionButtonGroup.Children.Add(SaveBtn);
 
             List<PlayerExposure> playerExposureList = new List<PlayerExposure>();
             AllLineupPos = new List<bool>();
